@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class ReflectionCameraControl : MonoBehaviour
+{
+    void OnPreRender()
+    {
+        GL.SetRevertBackfacing(true);
+    }
+
+    void OnPostRender()
+    {
+        var camera = GetComponent<Camera>();
+        camera.targetTexture = MirrorReflection.m_ReflectionTexture;
+        GL.SetRevertBackfacing(false);
+    }
+
+    void OnDestroy()
+    {
+        // Restores normal culling if the object is destroyed before OnPostRender can reset it.
+        GL.SetRevertBackfacing(false);
+    }
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Free-fly camera. Movement scales by Time.deltaTime, so speed is in units per second and
+/// rotateSpeed in degrees per second, whatever the frame rate.
+/// </summary>
+public class TempCameraMove : MonoBehaviour {
+    public float speed = 200f;
+    public float rotateSpeed = 40f;
+
+    void Start () {
+		
+	}
+
+	void Update () {
+	    if (Input.GetKey("w"))
+	    {
+		    transform.Translate(Vector3.forward * speed * Time.deltaTime, Space.Self);
+	    }
+	    
+	    if (Input.GetKey("s"))
+	    {
+		    transform.Translate(Vector3.back * speed * Time.deltaTime, Space.Self);
+	    }
+
+	    if (Input.GetKey("a"))
+	    {
+		    transform.Translate(Vector3.left * speed * Time.deltaTime, Space.Self);
+	    }
+
+	    if (Input.GetKey("d"))
+	    {
+		    transform.Translate(Vector3.right * speed * Time.deltaTime, Space.Self);
+	    }
+
+	    if (Input.GetKey(KeyCode.UpArrow))
+	    {
+		    transform.Rotate(Vector3.left * rotateSpeed * Time.deltaTime, Space.Self);
+	    }
+
+	    if (Input.GetKey(KeyCode.DownArrow))
+	    {
+		    transform.Rotate(Vector3.right * rotateSpeed * Time.deltaTime, Space.Self);
+	    }
+
+	    // Pitch turns about the local axis but yaw about world up, so turning left or right never
+	    // tilts the horizon.
+	    if (Input.GetKey(KeyCode.LeftArrow))
+	    {
+		    transform.Rotate(Vector3.down * rotateSpeed * Time.deltaTime, Space.World);
+	    }
+
+	    if (Input.GetKey(KeyCode.RightArrow))
+	    {
+		    transform.Rotate(Vector3.up * rotateSpeed * Time.deltaTime, Space.World);
+	    }
+	}
+}
