@@ -1,4 +1,3 @@
-using Dalvonix.ExtensionMethods;
 using UnityEngine;
 
 public class QuestFightController : MonoBehaviour

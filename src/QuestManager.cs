@@ -1,5 +1,4 @@
 using System.Linq;
-using Dalvonix.ExtensionMethods;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// NotEnoughtMoney spelling is used in its localization keys.
 /// </summary>
-public enum RewardPanelTypes { Armor, Ammo, AddMoney, NotEnoughtMoney }
+public enum RewardPanelTypes { Armor, Ammo, AddMoney, NotEnoughtMoney, IncreaseReward }
 
 public class RewardedAdPanelScript : MonoBehaviour
 {

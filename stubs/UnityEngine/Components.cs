@@ -1,0 +1,336 @@
+// Unity engine stand-in: renderers, materials, textures, cameras, lights, particles, audio and the
+// animator. Nothing is drawn or heard; the state that the scripts set and read is kept.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+        public static int PropertyToID(string name) { return Animator.StringToHash(name); }
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+    }
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Rect rect { get; set; }
+        public Texture2D texture { get; set; }
+        /// <summary>Host side: a blank sprite of a size.</summary>
+        public static Sprite Create(string name, float width, float height)
+        {
+            return new Sprite { name = name, rect = new Rect(0, 0, width, height) };
+        }
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        public Material(Shader shader) { this.shader = shader; name = ""; }
+        public Material(Material source)
+        {
+            shader = source.shader; name = source.name; mainTexture = source.mainTexture;
+            mainTextureOffset = source.mainTextureOffset; renderQueue = source.renderQueue;
+            foreach (var p in source.m_Colors) m_Colors[p.Key] = p.Value;
+        }
+        public Shader shader { get; set; }
+        public Texture mainTexture { get; set; }
+        public Vector2 mainTextureOffset { get; set; }
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        public int renderQueue { get; set; }
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public void SetColor(string name, Color value) { m_Colors[name] = value; }
+        public Color GetColor(string name) { return m_Colors.TryGetValue(name, out var c) ? c : Color.white; }
+        public void SetFloat(string name, float value) { }
+        public void SetTexture(string name, Texture value) { if (name == "_MainTex") mainTexture = value; }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Bounds bounds { get; set; }
+    }
+    public class MeshFilter : Component
+    {
+        public Mesh mesh { get; set; }
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+    }
+
+    /// <summary>Bounds follow the transform: a scene sets them in world space and they move with the object.</summary>
+    public class Renderer : Component
+    {
+        private Material[] m_Materials = new Material[0];
+        private Vector3 m_BoundsOffset;
+        private Vector3? m_BoundsSize;
+        public bool enabled { get; set; } = true;
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public bool receiveShadows { get; set; }
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.position + m_BoundsOffset, m_BoundsSize ?? transform.lossyScale); }
+            set { m_BoundsOffset = value.center - transform.position; m_BoundsSize = value.size; }
+        }
+        public Material sharedMaterial
+        {
+            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
+        }
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        /// <summary>A copy of the array, as in Unity: assign it back to change the renderer.</summary>
+        public Material[] materials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
+        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
+    }
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] m_Positions = new Vector3[2];
+        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
+        public bool useWorldSpace { get; set; } = true;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+        public Vector3 GetPosition(int index) { return m_Positions[index]; }
+        public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public bool autodestruct { get; set; }
+        public bool emitting { get; set; } = true;
+        public void Clear() { }
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public class Camera : Behaviour
+    {
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+        public RenderTexture targetTexture { get; set; }
+        public static Camera main
+        {
+            get
+            {
+                return Engine.LiveObjects().Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
+                    .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+            }
+        }
+        public static Camera current { get { return main; } }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var local = transform.InverseTransformPoint(position);
+            float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float z = Mathf.Abs(local.z) < 1e-5f ? 1e-5f : local.z;
+            return new Vector3(Screen.width * 0.5f + local.x * f / z, Screen.height * 0.5f + local.y * f / z, local.z);
+        }
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            var dir = new Vector3(position.x - Screen.width * 0.5f, position.y - Screen.height * 0.5f, f);
+            return new Ray(transform.position, transform.TransformDirection(dir));
+        }
+    }
+
+    public enum LightType { Spot, Directional, Point }
+    public class Light : Behaviour
+    {
+        public LightType type { get; set; } = LightType.Point;
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+    }
+
+    /// <summary>Particles are counted by time: a system is alive while it plays within its duration plus lifetime.</summary>
+    public class ParticleSystem : Component
+    {
+        private float m_Time;
+        private bool m_Playing = true;
+        public MainModule main { get { return new MainModule(this); } }
+        public float duration { get; set; } = 1f;
+        public float startLifetime { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool isPlaying { get { return m_Playing && IsAlive(false); } }
+        public float time { get { return m_Time; } set { m_Time = value; } }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren) { m_Playing = true; m_Time = 0f; }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren) { m_Playing = false; }
+        public void Pause() { }
+        public void Clear() { Clear(true); }
+        public void Clear(bool withChildren) { m_Time = float.MaxValue / 2; }
+        public void Emit(int count) { m_Playing = true; m_Time = 0f; }
+        public void Simulate(float t, bool withChildren = true, bool restart = false)
+        {
+            if (restart) m_Time = 0f;
+            m_Time += t;
+        }
+        public bool IsAlive() { return IsAlive(true); }
+        public bool IsAlive(bool withChildren)
+        {
+            bool self = loop && m_Playing || m_Time < duration + startLifetime;
+            if (self || !withChildren) return self;
+            return GetComponentsInChildren<ParticleSystem>().Any(p => p != this && p.IsAlive(false));
+        }
+        internal override void EngineUpdate(float dt) { if (m_Playing || m_Time < duration + startLifetime) m_Time += dt; }
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem m_System;
+            internal MainModule(ParticleSystem system) { m_System = system; }
+            public float duration { get { return m_System.duration; } }
+            public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
+            public float startLifetimeMultiplier { get { return m_System.startLifetime; } set { m_System.startLifetime = value; } }
+        }
+    }
+    public class ParticleSystemRenderer : Renderer { }
+
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+        /// <summary>Host side: a silent clip of a length.</summary>
+        public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+
+    /// <summary>Keeps the play, pause and stop state; a clip that is not looped stops after its length.</summary>
+    public class AudioSource : Behaviour
+    {
+        private bool m_Playing, m_Paused;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float spatialBlend { get; set; }
+        public float time { get; set; }
+        /// <summary>How often Play was called: no sound here, so tests read this.</summary>
+        public int PlayCount { get; private set; }
+        public bool isPlaying { get { return m_Playing && !m_Paused; } }
+        public void Play() { m_Playing = true; m_Paused = false; time = 0f; PlayCount++; }
+        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { PlayCount++; }
+        public void Stop() { m_Playing = false; m_Paused = false; time = 0f; }
+        public void Pause() { if (m_Playing) m_Paused = true; }
+        public void UnPause() { m_Paused = false; }
+        internal override void EngineUpdate(float dt)
+        {
+            if (!isPlaying || clip == null) return;
+            time += dt * pitch;
+            if (time >= clip.length)
+            {
+                if (loop) time = clip.length > 0f ? time % clip.length : 0f;
+                else { m_Playing = false; time = 0f; }
+            }
+        }
+        internal override void OnEngineDisable() { Stop(); }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public int fullPathHash { get; internal set; }
+        public int shortNameHash { get { return fullPathHash; } }
+        public float normalizedTime { get; internal set; }
+        public bool IsName(string name) { return fullPathHash == Animator.StringToHash(name); }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    /// <summary>Holds the parameters by hash. There are no clips: animation events are sent by the host with SendMessage.</summary>
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
+        private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
+        private readonly HashSet<int> m_Triggers = new HashSet<int>();
+        private int m_State;
+        /// <summary>Every trigger set, in order, by name where it was set by name.</summary>
+        public readonly List<int> TriggerLog = new List<int>();
+        public bool applyRootMotion { get; set; }
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        public Quaternion deltaRotation { get { return Quaternion.identity; } }
+
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int h = (int)2166136261;
+                foreach (char c in name) h = (h ^ c) * 16777619;
+                return h;
+            }
+        }
+
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+        public void SetFloat(int id, float value) { m_Floats[id] = value; }
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
+        /// <summary>Damped: moves toward the value as a critically damped spring over dampTime.</summary>
+        public void SetFloat(int id, float value, float dampTime, float deltaTime)
+        {
+            float current = GetFloat(id);
+            if (dampTime <= 0f) { m_Floats[id] = value; return; }
+            float v = 0f;
+            m_Floats[id] = Mathf.SmoothDamp(current, value, ref v, dampTime, float.PositiveInfinity, deltaTime);
+        }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { return m_Floats.TryGetValue(id, out var v) ? v : 0f; }
+        public void SetInteger(string name, int value) { m_Ints[StringToHash(name)] = value; }
+        public void SetInteger(int id, int value) { m_Ints[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { return m_Ints.TryGetValue(id, out var v) ? v : 0; }
+        public void SetBool(string name, bool value) { m_Bools[StringToHash(name)] = value; }
+        public void SetBool(int id, bool value) { m_Bools[id] = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { return m_Bools.TryGetValue(id, out var v) && v; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { m_Triggers.Add(id); TriggerLog.Add(id); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { m_Triggers.Remove(id); }
+        /// <summary>Whether a trigger is set and not yet reset (no state machine consumes it here).</summary>
+        public bool IsTriggerSet(string name) { return m_Triggers.Contains(StringToHash(name)); }
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { m_State = StringToHash(stateName); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; }
+        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { fullPathHash = m_State }; }
+        public void Rebind() { m_Floats.Clear(); m_Ints.Clear(); m_Bools.Clear(); m_Triggers.Clear(); }
+        public void Update(float deltaTime) { }
+    }
+}
