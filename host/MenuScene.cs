@@ -12,6 +12,8 @@ public static class MenuScene
     public static void Build()
     {
         Make("EventSystem").AddComponent<EventSystem>();
+        // Before the menu manager, so the music source has subscribed when the menu's Start asks for the menu music.
+        SoundManager();
         var canvas = MakeUi("Canvas");
         canvas.AddComponent<Canvas>();
 
@@ -39,7 +41,6 @@ public static class MenuScene
         ads.UnityId = "unity-game-id";
         ads.AppodealId = "appodeal-app-key";
         Make("AnalyticManager").AddComponent<AnalyticManager>();
-        SoundManager();
     }
 
     public static Button Button(string name, Transform parent, Action onClick, bool active = true)
