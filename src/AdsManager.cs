@@ -33,11 +33,12 @@ public class AdsManager : MonoBehaviour
     {
         // The first instance survives scene loads. Later copies destroy themselves, so Instance
         // always points to the original.
+        // A copy's Start still runs this frame and needs its own loader to fill the loading bar.
+        _loader = GetComponent<AdsLoader>();
         if (!Instance)
         {
             Instance = this;
             DontDestroyOnLoad(gameObject);
-            _loader = GetComponent<AdsLoader>();
             // This runs in Awake, so the loader has its timeout before Start begins
             // initialization.
             _loader.SetTimeout(AdsReadyInitTimeout);

@@ -68,14 +68,13 @@ public class MenuTests : GameTest
     {
         Menu(AdsWait, true);
         var kept = new Component[] { AdsManager.Instance, AnalyticManager.Instance, SoundManager.Instance };
-        // The duplicate AdsManager destroys itself in Awake, but its Start still runs that frame, without a loader.
-        Engine.ThrowExceptions = false;
+        // The duplicate AdsManager destroys itself in Awake, but its Start still runs that frame with its own
+        // loader, which finds Unity Ads already initialized and fills the loading bar.
         Engine.LoadScene("Menu");
         Engine.Step(2);
         Assert.Equal(kept, new Component[] { AdsManager.Instance, AnalyticManager.Instance, SoundManager.Instance });
         foreach (var c in kept) Assert.Single(Engine.Objects, g => g.name == c.name);
-        Assert.Single(Engine.Log, l => l.StartsWith("Exception"));
-        Assert.Contains(Engine.Log, l => l.StartsWith("Exception: System.NullReferenceException") && l.Contains("AdsManager.Start"));
+        Assert.True(Reported("UnityAds failed to init {Reason: Already inited}"));
         Assert.Single(AppMetrica.Instance.Events, e => e.Name == "First scene loaded");
         Assert.True(MenuManager.Instance.MenuPanel.activeSelf);
         Assert.True(Find<AudioSource>("Music").isPlaying);

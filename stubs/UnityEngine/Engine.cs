@@ -116,7 +116,7 @@ namespace UnityEngine
             foreach (var b in Snapshot()) if (Runs(b)) Call(b, "Update");
             RunInvokes();
             RunCoroutines(c => c.m_Wait == null && c.m_ReadyFrame <= Time.frameCount
-                || c.m_Wait is WaitForSeconds && c.m_ReadyTime <= Time.time
+                || c.m_Wait is WaitForSeconds && Time.Reached(c.m_ReadyTime)
                 || c.m_Wait is Coroutine w && w.m_Done
                 || c.m_Wait is CustomYieldInstruction y && !y.keepWaiting);
             foreach (var go in LiveObjects().ToArray())
@@ -269,7 +269,7 @@ namespace UnityEngine
 
         private static void RunDestroys()
         {
-            var due = s_PendingDestroy.Where(p => p.Value <= Time.time).ToList();
+            var due = s_PendingDestroy.Where(p => Time.Reached(p.Value)).ToList();
             s_PendingDestroy.RemoveAll(due.Contains);
             foreach (var p in due) if (p.Key) DestroyNow(p.Key);
         }
@@ -449,7 +449,7 @@ namespace UnityEngine
         }
         private static void RunInvokes()
         {
-            foreach (var i in s_Invokes.Where(i => i.Time <= Time.time).ToArray())
+            foreach (var i in s_Invokes.Where(i => Time.Reached(i.Time)).ToArray())
             {
                 if (i.Repeat > 0f) i.Time += i.Repeat; else s_Invokes.Remove(i);
                 if (!i.Owner.m_Destroyed) Call(i.Owner, i.Method);

@@ -14,15 +14,16 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_FixedTime;
+        // Kept as doubles, as Unity keeps its clocks, so timers do not drift by a frame.
+        private static double s_FixedTime, s_Time, s_UnscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        public static float time { get { return (float)s_Time; } }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedTime { get { return s_FixedTime; } }
+        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static int frameCount { get; private set; }
         /// <summary>Scaled frame time; inside FixedUpdate it is the fixed step, as in Unity.</summary>
         public static float deltaTime { get { return Engine.s_InFixedStep ? fixedDeltaTime : unscaledDeltaTime * timeScale; } }
@@ -30,20 +31,22 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeScale = 1f; fixedDeltaTime = 0.02f; unscaledDeltaTime = 0f; time = 0f; unscaledTime = 0f; s_FixedTime = 0f; frameCount = 0;
+            timeScale = 1f; fixedDeltaTime = 0.02f; unscaledDeltaTime = 0f; s_Time = s_UnscaledTime = s_FixedTime = 0; frameCount = 0;
         }
         // One frame lasts one fixed step of real time.
         internal static void BeginFrame()
         {
             frameCount++;
             unscaledDeltaTime = fixedDeltaTime;
-            unscaledTime += unscaledDeltaTime;
-            time += unscaledDeltaTime * timeScale;
+            s_UnscaledTime += (double)(decimal)unscaledDeltaTime;
+            s_Time += (double)(decimal)unscaledDeltaTime * timeScale;
         }
+        /// <summary>Whether scaled time has come to a moment, within float rounding.</summary>
+        internal static bool Reached(float moment) { return moment <= s_Time + 1e-5; }
         internal static bool NextFixedStep()
         {
-            if (s_FixedTime + fixedDeltaTime > time + 1e-5f) return false;
-            s_FixedTime += fixedDeltaTime;
+            if (s_FixedTime + (double)(decimal)fixedDeltaTime > s_Time + 1e-6) return false;
+            s_FixedTime += (double)(decimal)fixedDeltaTime;
             return true;
         }
     }
