@@ -70,6 +70,10 @@ public static class GameScene
         coll.center = new Vector3(0f, 1f, 0f);
         hero.AddComponent<Animator>();
         hero.AddComponent<RagdollController>();
+        var hips = Make("Hips", hero.transform);
+        hips.transform.localPosition = new Vector3(0f, 1f, 0f);
+        hips.AddComponent<Rigidbody>();
+        hips.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.3f);
         var move = hero.AddComponent<MovementController>();
         Set(move, "_jumpAttackCollider", Trigger("JumpAttackCollider", hero.transform, "PlayerAttack", false));
         hero.AddComponent<CharAnimController>();

@@ -20,6 +20,7 @@ public class RocketLauncher : WeaponBase
 	protected override void OnEnable()
 	{
 		_shotTrigger = Animator.StringToHash("Shot");
+		FireDelay = Linker.Params.FlaregunFireDelay;
 		AimObj.OnTargetLocked += OnTargetLocked;
 		base.OnEnable();
 	}
