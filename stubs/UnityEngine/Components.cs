@@ -277,6 +277,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, float> m_FloatSpeeds = new Dictionary<int, float>();
         private readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         private readonly HashSet<int> m_Triggers = new HashSet<int>();
@@ -300,15 +301,16 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { m_Floats[id] = value; }
+        public void SetFloat(int id, float value) { m_Floats[id] = value; m_FloatSpeeds.Remove(id); }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
         /// <summary>Damped: moves toward the value as a critically damped spring over dampTime.</summary>
         public void SetFloat(int id, float value, float dampTime, float deltaTime)
         {
             float current = GetFloat(id);
             if (dampTime <= 0f) { m_Floats[id] = value; return; }
-            float v = 0f;
+            m_FloatSpeeds.TryGetValue(id, out float v);
             m_Floats[id] = Mathf.SmoothDamp(current, value, ref v, dampTime, float.PositiveInfinity, deltaTime);
+            m_FloatSpeeds[id] = v;
         }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return m_Floats.TryGetValue(id, out var v) ? v : 0f; }
@@ -330,7 +332,7 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; }
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { fullPathHash = m_State }; }
-        public void Rebind() { m_Floats.Clear(); m_Ints.Clear(); m_Bools.Clear(); m_Triggers.Clear(); }
+        public void Rebind() { m_Floats.Clear(); m_FloatSpeeds.Clear(); m_Ints.Clear(); m_Bools.Clear(); m_Triggers.Clear(); }
         public void Update(float deltaTime) { }
     }
 }
