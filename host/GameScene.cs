@@ -41,9 +41,11 @@ public static class GameScene
         var hero = Hero();
         var cam = Make("Main Camera");
         cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0f, 1.7f, -3f);
+        cam.transform.position = new Vector3(0.8f, 1.7f, -3f);
         cam.AddComponent<Camera>();
         var orbit = cam.AddComponent<ThirdPersonOrbitCam>();
+        // Over the right shoulder: a camera straight behind would cast the web ray through the hero.
+        orbit.camOffset = new Vector3(0.8f, 0.7f, -3f);
         Set(linker, "_params", GameHost.Params);
         Set(linker, "_orbitCam", orbit);
         Set(linker, "_currentCamTrns", cam.transform);
@@ -102,7 +104,7 @@ public static class GameScene
         Set(launcher, "_muzzlePoint", Make("Muzzle", gun.transform).transform);
         Set(launcher, "ShotOriginPoint", Make("ShotOrigin", gun.transform).transform);
         gun.transform.localPosition = new Vector3(0.3f, 1.4f, 0.3f);
-        var wings = Make("Wings", hero.transform, false);
+        var wings = Make("Wings", hero.transform);
         wings.AddComponent<Animator>();
         Set(manager, "_flaregun", launcher);
         Set(manager, "_flyDevice", wings.AddComponent<WingsController>());
