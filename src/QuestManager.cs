@@ -113,9 +113,8 @@ public class QuestManager : MonoBehaviour
 
     public void OnQuestEnded(bool win)
     {   
-        // Quest end raises the same event with true as quest start.
         if (QuestStart != null)
-            QuestStart(true);
+            QuestStart(false);
 
  
         _isQuestActive = false;

@@ -79,6 +79,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, asset, input and setting; a fresh data folder for PlayerPrefs.</summary>
         public static void Reset(string dataPath = null)
         {
+            // As when the player quits, live objects get OnDisable and OnDestroy first (an exception there is only logged).
+            bool rethrow = ThrowExceptions;
+            ThrowExceptions = false;
+            try { foreach (var go in LiveObjects().Where(g => g.transform.parent == null).ToArray()) DestroyNow(go); }
+            finally { ThrowExceptions = rethrow; }
             foreach (var go in s_Objects.ToArray()) go.m_Destroyed = true;
             foreach (var go in s_Objects) foreach (var c in go.m_Components) c.m_Destroyed = true;
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
@@ -97,7 +102,8 @@ namespace UnityEngine
         /// <summary>Plug-in stand-ins add their own reset here.</summary>
         public static readonly List<Action> ResetHooks = new List<Action>();
 
-        public static IEnumerable<GameObject> Objects { get { return LiveObjects(); } }
+        /// <summary>Every object of the loaded scene, also those of a build that has not woken yet.</summary>
+        public static IEnumerable<GameObject> Objects { get { return s_Objects.Where(g => !g.m_Destroyed); } }
 
         // ---------------- frame ----------------
         private static void Frame()
@@ -279,6 +285,8 @@ namespace UnityEngine
             if (obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
+                // As in Unity, the whole hierarchy is disabled (OnDisable) before any part of it is destroyed.
+                foreach (var b in go.GetComponentsInChildren<Behaviour>(true)) if (b.m_Running) { b.m_Enabled = false; RefreshBehaviour(b); }
                 foreach (var child in go.transform.m_Children.ToArray()) DestroyNow(child.gameObject);
                 foreach (var c in go.m_Components.ToArray()) if (!(c is Transform)) DestroyNow(c);
                 if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
