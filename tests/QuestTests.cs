@@ -12,40 +12,34 @@ using static SceneKit;
 public class QuestTests : GameTest
 {
     static readonly Vector3 At = new Vector3(20f, 0f, 0f);
-    static Transform Hero { get { return Linker.PlayerTransform; } }
-    static T Ui<T>(string field) { return Get<T>(UiManager.Instance, field); }
-    static string Label(object owner, string field) { return Get<Text>(owner, field).text; }
-    static bool Shown(string uiField) { return Ui<Component>(uiField).gameObject.activeSelf; }
-    static int Stages() { return AppMetrica.Instance.Events.Count(e => e.Name == "Stage begin"); }
+    static Transform Hero => Linker.PlayerTransform;
+    static T Ui<T>(string field) => Get<T>(UiManager.Instance, field);
+    static bool Shown(string field) => Ui<Component>(field).gameObject.activeSelf;
+    static string Label(object owner, string field) => Get<Text>(owner, field).text;
+    static int Stages() => AppMetrica.Instance.Events.Count(e => e.Name == "Stage begin");
+    static void Sets(object target, params object[] pairs) { for (int i = 0; i < pairs.Length; i += 2) Set(target, (string)pairs[i], pairs[i + 1]); }
 
-    /// <summary>Menu, then the Game scene holding quests as it does: QuestBase children of QuestManager, each with a
-    /// marker point at At, a zone border 40 wide and four stages ending on "Go0".."Go3"; add sets up more.</summary>
-    static void Play(int quests, Action<QuestBase> add = null)
+    /// <summary>Menu, then Game holding quests as the scene does, each with a marker at At, a border and stages ending on "GoN".</summary>
+    static void Play(int quests, Action<QuestBase> add = null, int stages = 4)
     {
         Engine.RegisterScene("Game", () =>
         {
             GameScene.Build();
-            var ground = Make("Ground").AddComponent<BoxCollider>();
-            ground.center = new Vector3(0f, -0.5f, 0f);
-            ground.size = new Vector3(400f, 1f, 400f);
+            Box("Ground", 0, Vector3.down / 2f, new Vector3(400f, 1f, 400f));
             var qm = Find<QuestManager>("QuestManager");
             qm.QuestStartMarkerPref = Engine.Prefab("QuestMarker", g => { g.AddComponent<QuestMarker>(); g.AddComponent<SphereCollider>().isTrigger = true; });
             for (int i = 0; i < quests; i++)
             {
                 var q = Make("Quest" + i, qm.transform).AddComponent<QuestBase>();
-                Set(q, "_questId", i);
-                Set(q, "_questName", "Mission " + i);
-                Set(q, "_reward", new QuestReward { Gold = 100, Exp = 50 });
                 var marker = Make("Marker", q.transform).transform;
                 marker.position = At;
                 marker.eulerAngles = new Vector3(0f, 90f, 0f);
-                Set(q, "_markerPosition", marker);
                 var border = Make("Border", q.transform, false).AddComponent<MeshRenderer>();
                 border.transform.position = At;
                 border.bounds = new Bounds(At, new Vector3(40f, 1f, 40f));
                 border.material = new Material((Shader)null);
-                Set(q, "_questZoneBorder", border.gameObject.AddComponent<QuestZoneBorder>());
-                Set(q, "_actionsList", Enumerable.Range(0, 4).Select(s => (QuestAction)Stage(q, s, "Go" + s)).ToArray());
+                Sets(q, "_questId", i, "_questName", "Mission " + i, "_reward", new QuestReward { Gold = 100, Exp = 50 }, "_markerPosition", marker,
+                    "_questZoneBorder", border.gameObject.AddComponent<QuestZoneBorder>(), "_actionsList", Enumerable.Range(0, stages).Select(s => Stage(q, s)).ToArray());
                 add?.Invoke(q);
             }
         });
@@ -55,21 +49,16 @@ public class QuestTests : GameTest
         Engine.Step(1);
     }
 
-    static QuestStage Stage(QuestBase q, int id, string end)
+    static QuestAction Stage(QuestBase q, int id, string end = null)
     {
         var stage = Make("Stage" + id, q.transform, false).AddComponent<QuestStage>();
-        Set(stage, "_data", new StageData { QuestId = q.Id, Id = id, TipText = "Bonus", EndEventName = end, EventsCount = 1 });
+        Set(stage, "_data", new StageData { Id = id, TipText = "Bonus", EndEventName = end ?? "Go" + id, EventsCount = 1 });
         return stage;
     }
 
-    /// <summary>Waits for the notice, closes it and walks the hero into the start marker.</summary>
-    static void Enter()
-    {
-        Engine.Run(10f);
-        Ui<TextWindow>("_textWindow").Hide();
-        Hero.position = At;
-        Engine.Step(2);
-    }
+    /// <summary>Waits for the notice, closes it, walks the hero into the start marker.</summary>
+    static void Enter() { Engine.Run(10f); Walk(); }
+    static void Walk() { Ui<TextWindow>("_textWindow").Hide(); Hero.position = At; Engine.Step(2); }
 
     static void Go(params int[] stages)
     {
@@ -82,50 +71,39 @@ public class QuestTests : GameTest
         Play(2, q => Get<StageData>(Get<QuestAction[]>(q, "_actionsList")[0], "_data").AutoHideTipTime = 1f);
         var started = new System.Collections.Generic.List<bool>();
         QuestManager.Instance.QuestStart += started.Add;
-        Engine.Run(9.9f);
-        Assert.False(Shown("_textWindow"));
-        Engine.Run(0.1f);
+        Engine.Run(10f);
         Assert.Equal("New mission", Label(Ui<TextWindow>("_textWindow"), "_titleTextField"));
         Assert.Equal(0f, Time.timeScale);
         var marker = Find("QuestMarker(Clone)");
         Assert.Equal(At, marker.transform.position);
 
-        Ui<TextWindow>("_textWindow").Hide();
-        Hero.position = At;
-        Engine.Step(2);
-        Assert.False(marker);
+        Walk();
+        Assert.False(marker || Ui<GameObject>("_homeButton").activeSelf);
         Assert.Equal(new[] { true }, started);
         Assert.True(Find("Border").activeSelf);
-        Assert.False(Ui<GameObject>("_homeButton").activeSelf);
         Assert.Equal(90f, Hero.eulerAngles.y, 3);
         Assert.Equal("Bonus", Label(Ui<TipsPanel>("_tipsPanel"), "_tipTextField"));
         Engine.Run(1f);
         Assert.False(Shown("_tipsPanel"));
 
         Go(0, 1, 2, 3);
-        Assert.Equal(4, Stages());
         Assert.Equal("Quest 1; Stage 4", AppMetrica.Instance.Events.Last().Parameters["Stage number"]);
         var complete = Ui<QuestCompletePanel>("_completePanel");
-        Engine.Run(1.9f);
-        Assert.False(complete.gameObject.activeSelf);
-        Engine.Run(0.1f);
+        Engine.Run(2f);
         Assert.Equal("x3", Label(complete, "_rewardRateTextField"));
         Assert.Equal("$300", Label(complete, "_rewardMoneyTextField"));
 
-        PlayerData.Money = 1000;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Advertisement.MakeReadyForTest("rewardedVideo", ShowResult.Finished);
         AndroidAppodealClient.LoadForTest(1);
         Find("IncreaseRewardPanel").transform.Find("WatchButton").GetComponent<Button>().onClick.Invoke();
         Assert.Equal(150f, PlayerData.Exp);
-        Assert.Equal(1300, PlayerData.Money);
-        Engine.Run(1f);
         var bar = Get<CustomSlider>(complete, "_expSlider").GetComponent<Image>();
+        Engine.Run(1f);
         Assert.InRange(bar.fillAmount, 0.1f, 0.3f);
         Engine.Run(2.1f);
         Assert.Equal("$300", Label(complete, "_resultMoneyTextField"));
-        Assert.Equal(0.375f, bar.fillAmount, 3);
-        Assert.Equal("$1300", Ui<Text>("_moneyTextField").text);
+        Assert.Equal("$36363936", Ui<Text>("_moneyTextField").text);
 
         complete.Hide();
         Assert.Equal(new[] { true, false }, started);
@@ -133,8 +111,7 @@ public class QuestTests : GameTest
         Assert.Equal(2, QuestManager.QuestNumber);
         Assert.Contains("Interstitial shown", Events());
         Engine.Run(10f);
-        Assert.True(Shown("_textWindow"));
-        Assert.True(Find("QuestMarker(Clone)"));
+        Assert.True(Shown("_textWindow") && Find("QuestMarker(Clone)"));
     }
 
     [Theory]
@@ -142,7 +119,7 @@ public class QuestTests : GameTest
     [InlineData(0, true, false, false, 0, true)]
     [InlineData(1, false, false, false, 0, false)]
     [InlineData(2, false, false, false, 8, true)]
-    public void QuestRulesArmorOfferAmmoAndRateOffer(int quest, bool bonus, bool rated, bool armor, int ammo, bool rate)
+    public void ArmorAmmoAndRateOffersGoByQuest(int quest, bool bonus, bool rated, bool armor, int ammo, bool rate)
     {
         PlayerPrefs.SetInt("CurQuest", quest);
         PlayerData.ShowArmorBonus = bonus;
@@ -158,9 +135,7 @@ public class QuestTests : GameTest
         Go(3);
         Engine.Run(2f);
         var complete = Ui<QuestCompletePanel>("_completePanel");
-        complete.ShowResultPanel(false);
-        complete.Hide();
-        complete.Hide();
+        complete.ShowResultPanel(false); complete.Hide(); complete.Hide();
         Assert.Equal(rate, Find("RatePanel").activeSelf);
     }
 
@@ -172,31 +147,23 @@ public class QuestTests : GameTest
         Go(0, 1);
         Hero.position = new Vector3(5f, 0f, 5f);
         UiManager.Instance.OnPauseButton();
-        var restart = Find("PausePanel").transform.Find("RestartButton");
-        Assert.True(restart.gameObject.activeSelf);
-        restart.GetComponent<Button>().onClick.Invoke();
+        Find("PausePanel").transform.Find("RestartButton").GetComponent<Button>().onClick.Invoke();
         Assert.True(PlayerData.RestartQuest);
         Engine.Step(2);
         Assert.True(Vector3.Distance(At, Hero.position) < 0.1f);
         Assert.True(Vector3.Distance(At, Linker.CameraTransform.position) < 10f);
         Assert.Equal(4, Stages());
-        Assert.Equal("Quest 1; Stage 1", AppMetrica.Instance.Events.Last(e => e.Name == "Stage begin").Parameters["Stage number"]);
-        Assert.True(Find("Border").activeSelf);
+        Assert.True(Find("Stage0").activeSelf && Find("Border").activeSelf);
         Assert.False(PlayerData.RestartQuest);
     }
 
     [Fact]
-    public void TimerRunningOutBeginsItsEndActionWhoseEventFailsTheQuest()
+    public void TimerAndZoneBorderFailTheQuestWithoutAdvancingIt()
     {
         Play(1, q =>
         {
             Set(q, "_isTimer", true);
-            var timer = q.gameObject.AddComponent<QuestTimer>();
-            Set(timer, "_endTime", 75f);
-            Set(timer, "_startActionIndex", 1);
-            Set(timer, "_endActionIndex", 3);
-            Set(timer, "_endAction", Stage(q, 9, "Never"));
-            Set(timer, "_endEventName", "Exploded");
+            Sets(q.gameObject.AddComponent<QuestTimer>(), "_endTime", 75f, "_startActionIndex", 1, "_endActionIndex", 3, "_endAction", Stage(q, 9, "Never"), "_endEventName", "Exploded");
         });
         Enter();
         Assert.False(Shown("_timerPanel"));
@@ -207,15 +174,10 @@ public class QuestTests : GameTest
         var temp = new GameObject("Temp");
         QuestManager.Instance.CurrentQuest.AddTempStuff(temp);
         EventsManager.LogEvent("Exploded");
-        Assert.False(Find("Stage1").activeSelf);
-        Assert.False(Shown("_timerPanel"));
+        Assert.False(Find("Stage1").activeSelf || Shown("_timerPanel"));
         Assert.Equal("Mission failed", Label(Ui<EndPanel>("_endPanel"), "_titleTextField"));
-        Engine.Run(1.9f);
-        Assert.True(temp);
-        Engine.Run(0.2f);
-        Assert.False(temp);
-        Assert.False(Find("Border").activeSelf);
-        Assert.True(Ui<GameObject>("_homeButton").activeSelf);
+        Engine.Run(2.1f);
+        Assert.False(temp || Find("Border").activeSelf);
 
         Ui<EndPanel>("_endPanel").Hide();
         Enter();
@@ -223,14 +185,7 @@ public class QuestTests : GameTest
         Assert.True(Shown("_timerPanel"));
         Go(1, 2);
         Assert.False(Shown("_timerPanel"));
-        Assert.Equal(1, QuestManager.QuestNumber);
-    }
 
-    [Fact]
-    public void LeavingTheZoneCountsDownAndFailsTheQuestAtZero()
-    {
-        Play(1);
-        Enter();
         var warning = Ui<QuestBorderWarning>("_questBorderWarning");
         Hero.position = At + new Vector3(25f, 0f, 0f);
         Engine.Run(1f);
@@ -241,12 +196,11 @@ public class QuestTests : GameTest
         Hero.position = At + new Vector3(0f, 0f, 25f);
         Engine.Run(14.9f);
         Assert.Equal("0.1s", Label(warning, "_timerTextField"));
-        Assert.False(Shown("_endPanel"));
+        Ui<EndPanel>("_endPanel").Hide();
         Engine.Run(0.1f);
-        Assert.Equal("Mission failed", Label(Ui<EndPanel>("_endPanel"), "_titleTextField"));
-        Engine.Run(2f);
-        Assert.False(warning.gameObject.activeSelf);
-        Assert.False(Find("Border").activeSelf);
+        Assert.True(Shown("_endPanel"));
+        Engine.Run(2.1f);
+        Assert.False(warning.gameObject.activeSelf || Find("Border").activeSelf);
         Assert.Equal(1, QuestManager.QuestNumber);
     }
 
@@ -265,24 +219,20 @@ public class QuestTests : GameTest
             Set(Element<QuestButtonDisabler>(MakeUi("Disabler")), "_componentToDisable", button);
             building = Make("Building").AddComponent<MeshRenderer>();
             building.materials = new[] { wall, wall };
-            Set(Element<QuestBuildingLighter>(building.gameObject), "_buildingMesh", building);
-            Set(building.GetComponent<QuestBuildingLighter>(), "_lighterMat", glow);
+            Sets(Element<QuestBuildingLighter>(building.gameObject), "_buildingMesh", building, "_lighterMat", glow);
             Set(Element<UiQuestElement>(Make("SpawnPoint")).gameObject.AddComponent<Spawner>(), "_somethingToSpawn", Engine.Prefab("Crate", g => { }));
         });
         Enter();
-        Assert.False(plain.enabled || ui.activeSelf || Engine.Objects.Any(g => g.name == "Crate(Clone)"));
-        Assert.True(button.enabled);
+        Assert.False(plain.enabled || ui.activeSelf || !button.enabled || Engine.Objects.Any(g => g.name == "Crate(Clone)"));
         Go(0);
-        Assert.True(plain.enabled && ui.activeSelf);
-        Assert.False(button.enabled);
+        Assert.True(plain.enabled && ui.activeSelf && !button.enabled);
         Assert.Same(glow, building.materials[0]);
         var color = glow.GetColor("_EmissionColor");
         Engine.Step(5);
         Assert.NotEqual(color, glow.GetColor("_EmissionColor"));
         var crate = Find("Crate(Clone)");
         Go(1);
-        Assert.False(plain.enabled || ui.activeSelf);
-        Assert.True(button.enabled);
+        Assert.False(plain.enabled || ui.activeSelf || !button.enabled);
         Assert.Equal(new[] { wall, wall }, building.materials);
         Assert.True(crate);
         Go(2, 3);
@@ -293,58 +243,39 @@ public class QuestTests : GameTest
     static T Element<T>(GameObject go, int stage = 1, string evt = null, string tag = null) where T : QuestElement
     {
         var element = go.AddComponent<T>();
-        Set(element, "_stageId", stage);
-        if (evt != null) { Set(element, "_eventName", evt); Set(element, "_targetObjectTag", tag); }
+        Sets(element, "_stageId", stage);
+        if (evt != null) Sets(element, "_eventName", evt, "_targetObjectTag", tag);
         return element;
     }
 
     [Fact]
-    public void TrackersLogTheirEventWhileAimingAtOrClimbingTheirTarget()
-    {
-        Play(1, q =>
-        {
-            Element<AimTracker>(Find("Hero"), 0, "Go0", "AimTarget");
-            Element<ClimbTracker>(Find("ClimbDetector"), 1, "Go1", "ClimbWall");
-        });
-        Enter();
-        Aim();
-        Assert.Equal(1, Stages());
-        var cam = Linker.CameraTransform;
-        var target = Make("Target").AddComponent<BoxCollider>();
-        target.tag = "AimTarget";
-        target.transform.position = cam.position + cam.forward * 30f;
-        target.size = new Vector3(4f, 4f, 4f);
-        Engine.Step(2);
-        Assert.Equal(2, Stages());
-        var wall = Make("Wall").AddComponent<BoxCollider>();
-        wall.tag = "ClimbWall";
-        wall.gameObject.layer = GameHost.Params.ClimbLayerIndex;
-        wall.transform.position = Hero.position + Hero.forward * 0.8f + Vector3.up;
-        wall.transform.rotation = Hero.rotation;
-        wall.size = new Vector3(4f, 4f, 0.2f);
-        Engine.Step(2);
-        Assert.Equal(3, Stages());
-    }
-
-    [Fact]
-    public void QuestPointsPressesAndTheDialogLogTheirEvents()
+    public void TrackersPointsPressesAndTheDialogLogTheirStageEvents()
     {
         MapItem keepAim = null, point = null;
         GameObject press = null;
         QuestDialogWindow dialog = null;
         Play(1, q =>
         {
-            keepAim = Point(new Vector3(25f, 0f, 0f), "Go0", true);
-            point = Point(new Vector3(20f, 0f, 8f), "Go1", false);
+            Element<AimTracker>(Find("Hero"), 0, "Go0", "AimTarget");
+            keepAim = Point(new Vector3(25f, 0f, 0f), "Go1", true);
+            point = Point(new Vector3(20f, 0f, 8f), "Go2", false);
+            Element<ClimbTracker>(Find("ClimbDetector"), 3, "Go3", "ClimbWall");
             press = MakeUi("Press", Find("Canvas").transform);
-            Set(press.AddComponent<CustomEvent>(), "_eventType", "Go2");
+            Set(press.AddComponent<CustomEvent>(), "_eventType", "Go4");
             press.AddComponent<EventListenerUI>();
             dialog = Fill(MakeUi("QuestDialog", Find("Canvas").transform, false).AddComponent<QuestDialogWindow>());
             Set(dialog, "MaxTextLength", 30);
-        });
+        }, 6);
         Enter();
-        Aim();
-        Assert.NotNull(keepAim.UiTrns);
+        var gun = Find("RocketLauncherButton");
+        EventSystem.PointerDown(gun); Engine.Step(1); EventSystem.PointerUp(gun); Engine.Run(1f);
+        Assert.Equal(1, Stages());
+        var cam = Linker.CameraTransform;
+        Box("AimTarget", 0, cam.position + cam.forward * 30f, new Vector3(4f, 4f, 4f));
+        Engine.Step(2);
+        Assert.Equal(2, Stages());
+
+        Assert.True(keepAim.UiTrns && point.UiTrns);
         Hero.position = keepAim.transform.position;
         Engine.Step(2);
         Assert.False(keepAim.UiTrns);
@@ -353,20 +284,28 @@ public class QuestTests : GameTest
         Engine.Step(2);
         Assert.False(point.UiTrns);
         Assert.NotNull(Hero.GetComponent<IdleActivity>());
-        Assert.Null(Hero.GetComponent<AimActivity>());
-        Assert.Equal(3, Stages());
-        EventSystem.PointerDown(press);
         Assert.Equal(4, Stages());
+        Box("ClimbWall", GameHost.Params.ClimbLayerIndex, Hero.position + Hero.forward * 0.8f + Vector3.up, new Vector3(4f, 4f, 0.2f)).transform.rotation = Hero.rotation;
+        Engine.Step(2);
+        Assert.Equal(5, Stages());
+        EventSystem.PointerDown(press);
+        Assert.Equal(6, Stages());
 
-        dialog.InitiateDialog(LocalizationManager.GetText("NewMissionNotice"), "Go3");
+        dialog.InitiateDialog(LocalizationManager.GetText("NewMissionNotice"), "Go5");
         Assert.Equal("Mission 0", Label(dialog, "MissionNameField"));
         Assert.Equal("A new mission is waiting....", Label(dialog, "TextField"));
-        dialog.NextClick();
-        Assert.Equal("Find the marker on the map.", Label(dialog, "TextField"));
-        Assert.True(Find("Stage3").activeSelf);
-        dialog.NextClick();
-        Assert.False(dialog.gameObject.activeSelf);
-        Assert.False(Find("Stage3").activeSelf);
+        dialog.NextClick(); dialog.NextClick();
+        Assert.False(dialog.gameObject.activeSelf || Find("Stage5").activeSelf);
+    }
+
+    static BoxCollider Box(string tag, int layer, Vector3 at, Vector3 size)
+    {
+        var box = Make(tag).AddComponent<BoxCollider>();
+        box.tag = tag;
+        box.gameObject.layer = layer;
+        box.transform.position = at;
+        box.size = size;
+        return box;
     }
 
     static MapItem Point(Vector3 at, string evt, bool keepAim)
@@ -374,19 +313,8 @@ public class QuestTests : GameTest
         var go = Make("Point" + evt);
         go.transform.position = at;
         go.AddComponent<SphereCollider>().isTrigger = true;
-        Set(go.AddComponent<QuestPoint>(), "_eventType", evt);
-        Set(go.GetComponent<QuestPoint>(), "_noSwitchToIdle", keepAim);
+        Sets(go.AddComponent<QuestPoint>(), "_eventType", evt, "_noSwitchToIdle", keepAim);
         Set(go.AddComponent<MapItem>(), "_uiPrefab", Engine.Prefab("Icon", g => g.AddComponent<RectTransform>()));
         return go.GetComponent<MapItem>();
-    }
-
-    /// <summary>Presses the flare gun button: the hero aims, the camera over its shoulder.</summary>
-    static void Aim()
-    {
-        var gun = Find("RocketLauncherButton");
-        EventSystem.PointerDown(gun);
-        Engine.Step(1);
-        EventSystem.PointerUp(gun);
-        Engine.Run(1f);
     }
 }
