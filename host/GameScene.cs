@@ -165,7 +165,12 @@ public static class GameScene
         Set(ui, "_armorPanel", MenuScene.RewardPanel("ArmorRewardPanel", canvas.transform));
         Set(ui, "_ammoPanel", MenuScene.RewardPanel("AmmoRewardPanel", canvas.transform));
         var complete = Popup<QuestCompletePanel>("QuestCompletePanel", "Complete", canvas.transform);
-        Set(complete, "_videoAdPanel", MenuScene.RewardPanel("IncreaseRewardPanel", canvas.transform));
+        var increase = MenuScene.RewardPanel("IncreaseRewardPanel", canvas.transform);
+        // Declining the x3 offer goes straight to the result panel without the bonus.
+        var skip = increase.transform.Find("CloseButton").GetComponent<Button>().onClick;
+        skip.RemoveAllListeners();
+        skip.AddListener(() => complete.ShowResultPanel(false));
+        Set(complete, "_videoAdPanel", increase);
         Fill(complete);
         Get<GameObject>(complete, "_resultPanel").SetActive(false);
         var end = Popup<EndPanel>("EndPanel", "End", canvas.transform);
