@@ -113,9 +113,9 @@ public class QuestManager : MonoBehaviour
 
     public void OnQuestEnded(bool win)
     {   
-        // Quest end raises the same event with true as quest start.
+        // Quest end raises the same event as quest start, with false.
         if (QuestStart != null)
-            QuestStart(true);
+            QuestStart(false);
 
  
         _isQuestActive = false;

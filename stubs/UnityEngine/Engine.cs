@@ -279,6 +279,8 @@ namespace UnityEngine
             if (obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
+                // As in Unity, the whole hierarchy is disabled first, so OnDisable still finds every component.
+                foreach (var b in go.GetComponentsInChildren<Behaviour>(true)) if (b.m_Running) { b.m_Enabled = false; RefreshBehaviour(b); }
                 foreach (var child in go.transform.m_Children.ToArray()) DestroyNow(child.gameObject);
                 foreach (var c in go.m_Components.ToArray()) if (!(c is Transform)) DestroyNow(c);
                 if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
