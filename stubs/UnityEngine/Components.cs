@@ -177,23 +177,25 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         private float m_Time;
-        private bool m_Playing = true;
+        private bool m_Playing = true, m_Paused;
         public MainModule main { get { return new MainModule(this); } }
         public float duration { get; set; } = 1f;
         public float startLifetime { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying { get { return m_Playing && IsAlive(false); } }
+        public bool isPlaying { get { return m_Playing && !m_Paused && IsAlive(false); } }
         public float time { get { return m_Time; } set { m_Time = value; } }
         public void Play() { Play(true); }
-        public void Play(bool withChildren) { m_Playing = true; m_Time = 0f; }
+        public void Play(bool withChildren) { m_Playing = true; m_Paused = false; m_Time = 0f; }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { m_Playing = false; }
-        public void Pause() { }
+        public void Pause() { m_Paused = true; }
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { m_Time = float.MaxValue / 2; }
         public void Emit(int count) { m_Playing = true; m_Time = 0f; }
+        /// <summary>Fast-forwards by t, then pauses, as in Unity.</summary>
         public void Simulate(float t, bool withChildren = true, bool restart = false)
         {
+            m_Paused = true;
             if (restart) m_Time = 0f;
             m_Time += t;
         }
@@ -204,7 +206,7 @@ namespace UnityEngine
             if (self || !withChildren) return self;
             return GetComponentsInChildren<ParticleSystem>().Any(p => p != this && p.IsAlive(false));
         }
-        internal override void EngineUpdate(float dt) { if (m_Playing || m_Time < duration + startLifetime) m_Time += dt; }
+        internal override void EngineUpdate(float dt) { if (!m_Paused && (m_Playing || m_Time < duration + startLifetime)) m_Time += dt; }
 
         public struct MainModule
         {

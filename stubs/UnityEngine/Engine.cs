@@ -123,10 +123,23 @@ namespace UnityEngine
                 if (go.activeInHierarchy)
                     foreach (var c in go.m_Components.ToArray()) if (!c.m_Destroyed && (!(c is Behaviour b) || b.enabled)) c.EngineUpdate(Time.deltaTime);
             foreach (var b in Snapshot()) if (Runs(b)) Call(b, "LateUpdate");
+            Render();
             RunCoroutines(c => c.m_Wait is WaitForEndOfFrame);
             RunDestroys();
             Input.EndFrame();
             ApplySceneLoad();
+        }
+
+        // Each active camera renders: OnWillRenderObject on the scripts of shown renderers' objects, then OnPreRender and OnPostRender on its own.
+        private static void Render()
+        {
+            foreach (var cam in LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<Camera>().Where(c => c.enabled).ToArray())
+            {
+                foreach (var b in Snapshot())
+                    if (Runs(b) && FindMethod(b.GetType(), "OnWillRenderObject") != null && b.GetComponent<Renderer>() is Renderer r && r.enabled) Call(b, "OnWillRenderObject");
+                foreach (var msg in new[] { "OnPreRender", "OnPostRender" })
+                    foreach (var b in cam.GetComponents<MonoBehaviour>()) if (Runs(b)) Call(b, msg);
+            }
         }
 
         private static MonoBehaviour[] Snapshot() { return s_Behaviours.ToArray(); }
@@ -209,6 +222,7 @@ namespace UnityEngine
                 RefreshBehaviour(mb);
             }
             else if (c is Behaviour b) RefreshBehaviour(b);
+            else if (c is ParticleSystem ps) ps.Play(); // Play On Awake (Unity's default): plays each time it is activated
         }
 
         internal static void RefreshBehaviour(Behaviour b)
