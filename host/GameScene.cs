@@ -149,12 +149,17 @@ public static class GameScene
         MenuScene.Button("MenuButton", pause.transform, pause.Menu);
         MenuScene.Button("ResumeButton", pause.transform, pause.Hide);
         Set(pause, "_restartButton", MenuScene.Button("RestartButton", pause.transform, pause.Restart).gameObject);
+        MenuScene.Button("SettingsButton", pause.transform, pause.ShowSettings);
         var rate = Popup<RatePanel>("RatePanel", "Rate", canvas.transform);
         Set(rate, "_appUrl", "https://store.example/app");
-        Set(rate, "_starImgs", Enumerable.Range(1, 5).Select(i => MakeUi("Star" + i, rate.transform).AddComponent<Image>()).ToArray());
+        Set(rate, "_starImgs", Enumerable.Range(0, 5).Select(i => MenuScene.Button("Star" + (i + 1), rate.transform, () => rate.ClickStar(i)).image).ToArray());
+        Set(rate, "_rateButton", MenuScene.Button("RateButton", rate.transform, rate.Rate).gameObject);
+        MenuScene.Button("LaterButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.Later);
+        MenuScene.Button("NoButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.No);
         var settings = Popup<PopupPanel>("SettingsPanel", "Settings", canvas.transform);
         MenuScene.SettingsPanel(settings.gameObject);
         var map = Popup<MapPanel>("MapPanel", "Map", canvas.transform);
+        MenuScene.Button("CloseButton", map.transform, map.Hide);
         Set(ui, "_popupPanels", new PopupPanel[] { pause, map, rate, settings });
         Set(ui, "_armorPanel", MenuScene.RewardPanel("ArmorRewardPanel", canvas.transform));
         Set(ui, "_ammoPanel", MenuScene.RewardPanel("AmmoRewardPanel", canvas.transform));
@@ -175,6 +180,8 @@ public static class GameScene
         foreach (var hidden in new[] { "_actionButtonSlider", "_ammoCountPanel", "_timerPanel", "_ingameTextPanel", "_cutsceneDialogWindow",
                      "_tipsPanel", "_questBorderWarning", "_textWindow" })
             Get<Component>(ui, hidden).gameObject.SetActive(false);
+        var window = Get<TextWindow>(ui, "_textWindow");
+        MenuScene.Button("CloseButton", window.transform, window.Hide);
         return ui;
     }
 

@@ -50,6 +50,10 @@ public class AdsManager : MonoBehaviour
 
     void Start()
     {
+        // A duplicate is destroyed in Awake but its Start still runs, without a loader.
+        if (Instance != this)
+            return;
+
         if (Application.isEditor)
         {
             UnityTestMode = true;

@@ -227,12 +227,14 @@ namespace UnityEngine
                 if (b is MonoBehaviour mb) Call(mb, "OnEnable");
                 else b.OnEngineEnable();
             }
-            else if (!want && b.m_Running)
-            {
-                b.m_Running = false;
-                if (b is MonoBehaviour mb) Call(mb, "OnDisable");
-                else b.OnEngineDisable();
-            }
+            else if (!want && b.m_Running) Disable(b);
+        }
+
+        private static void Disable(Behaviour b)
+        {
+            b.m_Running = false;
+            if (b is MonoBehaviour mb) Call(mb, "OnDisable");
+            else b.OnEngineDisable();
         }
 
         /// <summary>Each object of a hierarchy with whether it is active in the hierarchy now.</summary>
@@ -279,6 +281,8 @@ namespace UnityEngine
             if (obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
+                // As in Unity, the whole hierarchy is disabled before any part of it is destroyed.
+                foreach (var b in go.GetComponentsInChildren<Behaviour>(true)) if (b.m_Running) Disable(b);
                 foreach (var child in go.transform.m_Children.ToArray()) DestroyNow(child.gameObject);
                 foreach (var c in go.m_Components.ToArray()) if (!(c is Transform)) DestroyNow(c);
                 if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
