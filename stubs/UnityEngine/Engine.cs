@@ -247,12 +247,14 @@ namespace UnityEngine
                 if (b is MonoBehaviour mb) Call(mb, "OnEnable");
                 else b.OnEngineEnable();
             }
-            else if (!want && b.m_Running)
-            {
-                b.m_Running = false;
-                if (b is MonoBehaviour mb) Call(mb, "OnDisable");
-                else b.OnEngineDisable();
-            }
+            else if (!want && b.m_Running) Disable(b);
+        }
+
+        private static void Disable(Behaviour b)
+        {
+            b.m_Running = false;
+            if (b is MonoBehaviour mb) Call(mb, "OnDisable");
+            else b.OnEngineDisable();
         }
 
         /// <summary>Each object of a hierarchy with whether it is active in the hierarchy now.</summary>
