@@ -171,6 +171,8 @@ public static class GameScene
         Set(ui, "_endPanel", end);
         Set(ui, "_completePanel", complete);
         Fill(ui);
+        var dialog = Get<CutsceneDialogWindow>(ui, "_cutsceneDialogWindow");
+        MenuScene.Button("DialogNextButton", dialog.transform, dialog.NextClick);
         foreach (var hidden in new[] { "_shotButton", "_actionButton", "_fallEffect" }) Get<GameObject>(ui, hidden).SetActive(false);
         foreach (var hidden in new[] { "_actionButtonSlider", "_ammoCountPanel", "_timerPanel", "_ingameTextPanel", "_cutsceneDialogWindow",
                      "_tipsPanel", "_questBorderWarning", "_textWindow" })

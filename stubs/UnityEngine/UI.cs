@@ -221,7 +221,9 @@ namespace UnityEngine.AI
             if (step <= 0f) return;
             var dir = to / dist;
             velocity = dir * speed;
-            if (updatePosition) transform.position += dir * step;
+            // A step that ends within the arrival tolerance of the stopping point lands on it.
+            var stop = new Vector3(m_Destination.x, transform.position.y, m_Destination.z) - dir * stoppingDistance;
+            if (updatePosition) transform.position = dist - stoppingDistance - step > 1e-3f ? transform.position + dir * step : stop;
             if (updateRotation) transform.rotation = Quaternion.LookRotation(dir);
         }
         internal override void OnEngineDisable() { m_HasPath = false; velocity = Vector3.zero; }
