@@ -39,7 +39,7 @@ public static class GameScene
         Make("EventSystem").AddComponent<EventSystem>();
         var linker = Make("Linker").AddComponent<Linker>();
         var hero = Hero();
-        var cam = Make("Main Camera");
+        var cam = Make("MainCamera");
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0.8f, 1.7f, -3f);
         cam.AddComponent<Camera>();

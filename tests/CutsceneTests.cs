@@ -108,8 +108,8 @@ public class CutsceneTests : GameTest
         for (; window.gameObject.activeSelf; EventSystem.Click(Find("DialogNextButton"))) pages.Add(Get<Text>(window, "TextField").text);
         Assert.Equal(new[] { "A new mission is...", "waiting. Find the...", "marker on the map." }, pages);
         Assert.Equal(new[] { "Read" }, _logged);
-        Shows("-++-", "TalkObjects", "FlyObjects", "CutCam", "Main Camera");
-        var main = (Find("Main Camera").transform.position, Find("Main Camera").transform.rotation);
+        Shows("-++-", "TalkObjects", "FlyObjects", "CutCam", "MainCamera");
+        var main = (Find("MainCamera").transform.position, Find("MainCamera").transform.rotation);
         Engine.Run(0.48f);
         Near(V(0, 5, 5), cam.position);
         Assert.Equal(45f, cam.eulerAngles.y, 1);
@@ -117,7 +117,7 @@ public class CutsceneTests : GameTest
         Near(main.position, cam.position);
         Assert.InRange(Quaternion.Angle(main.rotation, cam.rotation), 0f, 0.1f);
         Assert.Equal(new[] { "Read", "Flown" }, _logged);
-        Shows("++--", "GamePanel", "Main Camera", "CutCam", "FlyObjects");
+        Shows("++--", "GamePanel", "MainCamera", "CutCam", "FlyObjects");
         Assert.NotNull(Hero.GetComponent<NormalActivity>());
         Assert.True(music.isPlaying);
         Engine.Run(2f);
@@ -169,7 +169,7 @@ public class CutsceneTests : GameTest
         var door = Find<Animator>("RoofDoor");
         quest.Begin();
         Engine.Run(0.98f);
-        Shows("--+--", "Hero", "Main Camera", "DanceCam", "UnitsCam", "Unit0");
+        Shows("--+--", "Hero", "MainCamera", "DanceCam", "UnitsCam", "Unit0");
         Engine.Run(0.04f);
         Shows("-++-", "DanceCam", "UnitsCam", "Unit0", "Unit1");
         Assert.True(door.IsTriggerSet("Open"));
@@ -178,7 +178,7 @@ public class CutsceneTests : GameTest
         Assert.InRange(Time.time - released, 0.5f, 1.52f);
         Until(() => _logged.Contains("Roofed"));
         Assert.True(door.IsTriggerSet("Close"));
-        Shows("---+++", "UnitsCam", "Unit0", "Unit1", "Main Camera", "Hero", "Ship");
+        Shows("---+++", "UnitsCam", "Unit0", "Unit1", "MainCamera", "Hero", "Ship");
         Until(() => _logged.Contains("Flew"));
         Shows("-", "Ship");
         float started = Time.time;

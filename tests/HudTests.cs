@@ -282,7 +282,7 @@ public class HudTests : GameTest, IShowVideo
         Game();
         var cam = Make("Cam1");
         Engine.Build(() => Make("Cinematic").AddComponent<CinematicManager>().CamButtons = new[] { new CameraButton { Cam = cam, Key = KeyCode.Keypad1 } });
-        System.Func<KeyCode, string> press = k => { Input.PressKey(k); Engine.Step(); Input.ReleaseKey(k); Engine.Step(); return S(On("GamePanel"), On("Main Camera"), cam.activeSelf); };
+        System.Func<KeyCode, string> press = k => { Input.PressKey(k); Engine.Step(); Input.ReleaseKey(k); Engine.Step(); return S(On("GamePanel"), On("MainCamera"), cam.activeSelf); };
         Assert.Equal("False True False", press(KeyCode.KeypadMultiply));
         Assert.Equal("True True False", press(KeyCode.KeypadMinus));
         Assert.Equal("True False True", press(KeyCode.Keypad1));
