@@ -140,9 +140,9 @@ public class EnemyManager : MonoBehaviour
             return;
         }
 
-        // The old activity is destroyed before the new one is added; Destroy on a null first
-        // activity does nothing.
-        Destroy(_activity);
+        // The old activity is destroyed before the new one is added; DestroyImmediate on a null
+        // first activity does nothing.
+        DestroyImmediate(_activity);
         _activity = (EnemyActivityBase) gameObject.AddComponent<T>();
     }
 

@@ -363,12 +363,13 @@ namespace UnityEngine
             Debug.LogException(e);
         }
 
+        /// <summary>As Unity: messages reach no inactive object (one deactivated by an earlier receiver included).</summary>
         internal static bool SendMessage(GameObject go, string name, object arg)
         {
             bool any = false;
             foreach (var c in go.m_Components.ToArray())
             {
-                if (c is MonoBehaviour mb && !mb.m_Destroyed)
+                if (c is MonoBehaviour mb && !mb.m_Destroyed && go.activeInHierarchy)
                 {
                     var m = FindMethod(mb.GetType(), name);
                     if (m == null) continue;
