@@ -58,6 +58,7 @@ public class LivingEntity : DistrictEntity
     {
         Health = StartingHealth;
         Anim = GetComponent<Animator>();
+        Player = Linker.PlayerTransform;
         // Collects every body in the ragdoll and makes them kinematic so they stay still while the
         // entity is alive.
         _rigs = GetComponentsInChildren<Rigidbody>();

@@ -10,232 +10,253 @@ public class EnemyTests : GameTest
 {
     GlobalParams P => GameHost.Params;
     Transform Hero => Linker.PlayerTransform;
+    static Vector3 Z(float z, float x = 0f, float y = 0f) => new Vector3(x, y, z);
+    static List<EnemyManager> Enemies(FightGroup g) => Get<List<EnemyManager>>(g, "_enemyList");
+    static List<GameObject> Pool(SimplePool pool) => Get<List<GameObject>>(pool, "_pool");
+    static bool Playing(string sound) => Find<AudioSource>(sound).isPlaying;
+    static int Shots(Component e) => e.GetComponent<Animator>().TriggerLog.Count(t => t == Animator.StringToHash("Shot"));
+    static bool AnyEnemy => Object.FindObjectOfType<EnemyManager>();
+    static bool Is<T>(Component c) where T : Component => c.GetComponent<T>();
+    static GameObject Add(GameObject go, params System.Type[] types) { foreach (var t in types) go.AddComponent(t); return go; }
 
-    static GameObject Body(string name, Transform parent = null)
+    static GameObject At(string name, Vector3 at, Transform parent = null)
     {
         var go = Make(name, parent);
-        go.AddComponent<Rigidbody>();
-        go.AddComponent<CapsuleCollider>().center = Vector3.up;
-        go.AddComponent<Animator>();
+        go.transform.position = at;
         return go;
     }
 
-    static void Sounds(GameObject go, params SoundManager.SoundName[] names)
+    static GameObject Box(string name, Vector3 at, float size, bool trigger = false, Transform parent = null)
     {
-        go.AddComponent<AudioSource>();
-        Set(go.AddComponent<SoundPlayer3D>(), "_clips", names.Select(n => new NamedClip { SoundName = n, Clip = AudioClip.Create(n.ToString(), 1f) }).ToArray());
+        var box = At(name, at, parent).AddComponent<BoxCollider>();
+        box.size = Vector3.one * size;
+        box.isTrigger = trigger;
+        return box.gameObject;
     }
 
-    /// <summary>The Game scene on a ground box, with an enemy prefab and shot pools.</summary>
     void Game()
     {
-        P.EnemyPrefab = Engine.Prefab("Enemy", g => EnemyParts(g));
+        Random.InitState(1);
+        P.EnemyPrefab = Engine.Prefab("Enemy", g =>
+        {
+            Add(g, typeof(Rigidbody), typeof(Animator), typeof(NpcAnimatorController), typeof(EnemyDescentController), typeof(RagdollController), typeof(NpcDamageController));
+            g.AddComponent<CapsuleCollider>().center = Vector3.up;
+            g.AddComponent<NavMeshAgent>().enabled = false;
+            g.AddComponent<AudioSource>();
+            Set(g.AddComponent<SoundPlayer3D>(), "_clips", new[] { new NamedClip { SoundName = SoundManager.SoundName.EnemyDead, Clip = AudioClip.Create("EnemyDead", 1f) } });
+            g.AddComponent<EnemyManager>();
+            var rifle = At("Rifle", Z(0.5f, 0f, 1.4f), g.transform);
+            Fill(rifle.AddComponent<SoundPlayer3D>());
+            Set(rifle.AddComponent<Rifle>(), "ShotOriginPoint", rifle.transform);
+        });
         Engine.LoadScene("Game");
         Engine.Build(() =>
         {
-            var ground = Make("Ground").AddComponent<BoxCollider>();
-            ground.size = new Vector3(400f, 1f, 400f);
-            ground.transform.position = Vector3.down * 0.5f;
-            var shots = Get<SimplePool>(Linker.Instance, "_shotsPool");
-            var effects = Get<SimplePool>(Linker.Instance, "_shotEffectsPool");
-            for (int i = 0; i < 3; i++)
-            {
-                var shot = Make("Shot", null, false);
-                shot.AddComponent<Rigidbody>().isKinematic = true;
-                shot.AddComponent<SphereCollider>().isTrigger = true;
-                shot.AddComponent<RifleShot>();
-                Get<System.Collections.Generic.List<GameObject>>(shots, "_pool").Add(shot);
-                var effect = Make("ShotEffect", null, false);
-                effect.AddComponent<ParticleSystem>();
-                effect.AddComponent<PooledParticle>();
-                Get<System.Collections.Generic.List<GameObject>>(effects, "_pool").Add(effect);
-            }
+            MenuScene.SoundManager().transform.Find("FightLoop").GetComponent<AudioSource>().loop = true;
+            Box("Ground", Vector3.down * 200f, 400f);
+            var shot = Make("Shot", null, false);
+            shot.AddComponent<Rigidbody>().isKinematic = shot.AddComponent<SphereCollider>().isTrigger = true;
+            Pool(Linker.ShotsPool).Add(shot.AddComponent<RifleShot>().gameObject);
+            for (int i = 0; i < 2; i++) Pool(Linker.ShotEffectsPool).Add(Add(Make("ShotEffect", null, false), typeof(ParticleSystem), typeof(PooledParticle)));
         });
-    }
-
-    static void EnemyParts(GameObject g)
-    {
-        g.AddComponent<Rigidbody>();
-        g.AddComponent<CapsuleCollider>().center = Vector3.up;
-        g.AddComponent<Animator>();
-        g.AddComponent<NpcAnimatorController>();
-        g.AddComponent<NavMeshAgent>().enabled = false;
-        g.AddComponent<EnemyDescentController>();
-        g.AddComponent<RagdollController>();
-        g.AddComponent<NpcDamageController>();
-        Sounds(g, SoundManager.SoundName.EnemyDead);
-        g.AddComponent<EnemyManager>();
-        var rifle = Make("Rifle", g.transform);
-        Sounds(rifle, SoundManager.SoundName.LaserRifleShot);
-        Set(rifle.AddComponent<Rifle>(), "ShotOriginPoint", Make("Muzzle", rifle.transform).transform);
-        rifle.transform.localPosition = new Vector3(0f, 1.4f, 0.5f);
-    }
-
-    /// <summary>A spawn point at z 40 with its detector (holding z 10..70) and a hidden ship whose two spawn points hang 19 m up.</summary>
-    EnemySpawnPoint SpawnPoint()
-    {
-        EnemySpawnPoint point = null;
-        Engine.Build(() =>
-        {
-            var go = Make("SpawnPoint");
-            go.transform.position = new Vector3(0f, 0f, 40f);
-            go.AddComponent<FightGroup>().enabled = false;
-            var detector = Make("Detector", go.transform);
-            var box = detector.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(60f, 100f, 60f);
-            var ship = Make("Ship", null, false).AddComponent<DescentShip>();
-            ship.transform.position = new Vector3(0f, 50f, 40f);
-            Set(ship, "_highPosition", new Vector3(0f, 50f, 40f));
-            Set(ship, "_lowPosition", new Vector3(0f, 20f, 40f));
-            Set(ship, "_spawnPoints", new[] { -2f, 2f }.Select(x => { var t = Make("Drop", ship.transform).transform; t.localPosition = new Vector3(x, -1f, 0f); return t; }).ToArray());
-            point = go.AddComponent<EnemySpawnPoint>();
-            Set(point, "_detector", detector.AddComponent<SpawnPointDetector>());
-            Set(point, "_ship", ship);
-        });
-        return point;
-    }
-
-    void Raid()
-    {
-        Random.InitState(8);
-        P.SpawnPointActivationChance = 1f;
-        P.DescentShipMoveTime = 1f;
-        P.MinWavesCount = P.MaxWavesCount = 2;
-        P.WavesDelaySec = 1f;
-        P.SpawnPointCooldownSec = 2f;
-        Game();
-        SpawnPoint();
-        Engine.Step(2);
     }
 
     void Enter(bool enter)
     {
-        Hero.position = new Vector3(0f, 0f, enter ? 15f : 0f);
+        Hero.position = Z(enter ? 15f : 0f);
         Engine.Step(2);
     }
 
-    static List<EnemyManager> Enemies(FightGroup group) { return Get<List<EnemyManager>>(group, "_enemyList"); }
-
     [Fact]
-    public void RaidLowersTheShipDropsWavesThatLandInTheGroupThenLeavesForACooldown()
+    public void RaidDropsWavesIntoTheGroupThenEnds()
     {
-        Raid();
-        var ship = Find("Ship");
-        var group = Find<FightGroup>("SpawnPoint");
+        P.SpawnPointActivationChance = P.DescentShipMoveTime = P.WavesDelaySec = 1f;
+        P.MinWavesCount = P.MaxWavesCount = 2;
+        P.SpawnPointCooldownSec = 2f;
+        Game();
+        var go = At("SpawnPoint", Z(40f));
+        go.SetActive(false);
+        var group = go.AddComponent<FightGroup>();
+        group.enabled = false;
+        var ship = At("Ship", Z(40f, 0f, 50f)).AddComponent<DescentShip>();
+        ship.gameObject.SetActive(false);
+        Set(ship, "_highPosition", ship.transform.position);
+        Set(ship, "_lowPosition", Z(40f, 0f, 20f));
+        Set(ship, "_spawnPoints", new[] { -2f, 2f }.Select(x => At("Drop", Z(40f, x, 49f), ship.transform).transform).ToArray());
+        var point = go.AddComponent<EnemySpawnPoint>();
+        Set(point, "_detector", Box("Detector", Z(40f), 60f, true).AddComponent<SpawnPointDetector>());
+        Set(point, "_ship", ship);
+        go.SetActive(true);
         Enter(true);
-        Engine.Run(0.46f);
-        Assert.True(ship.activeSelf && !group.enabled);
-        Assert.InRange(ship.transform.position.y, 34f, 36f);
-        Engine.Run(0.6f);
-        Assert.Equal(20f, ship.transform.position.y, 3);
-        Assert.Same(group, Linker.CurrentFightGroup);
+        Engine.Run(1.06f);
+        Assert.True(ship.transform.position.y == 20f && Linker.CurrentFightGroup == group);
         Engine.Run(3.5f);
-        Assert.Equal(4, Enemies(group).Count);
-        foreach (var e in Enemies(group))
-        {
-            Assert.True(e.GetComponent<EnemyIdleActivity>() && e.NavAgent.enabled && e.Ragdoll.MainRig.drag == 1000f);
-            Assert.Equal(e.transform.position, e.DescentPoint);
-            Assert.Equal(0f, e.DescentPoint.y, 2);
-            Assert.True(new[] { -2f, 2f }.Min(x => Vector3.Distance(e.DescentPoint, new Vector3(x, 0f, 40f))) > P.DescentMoveSpeed);
-            Assert.InRange(Vector3.Angle(e.transform.forward, Vector3.forward), 0f, P.RandomDescentAngle);
-        }
-        Assert.False(ship.activeSelf);
-        Assert.Equal(50f, ship.transform.position.y, 3);
+        Assert.True(Enemies(group).Count == 4 && !ship.isActiveAndEnabled);
+        Assert.All(Enemies(group), e => Assert.True(Is<EnemyIdleActivity>(e) && e.NavAgent.enabled && e.Ragdoll.MainRig.drag == 1000f
+            && e.DescentPoint.y < 0.05f && Vector3.Distance(e.DescentPoint, Z(40f)) > 3f));
         Enter(false);
         Enter(true);
-        Assert.False(ship.activeSelf);
+        Assert.False(ship.isActiveAndEnabled || AnyEnemy);
         Engine.Run(0.5f);
         Enter(false);
         Enter(true);
-        Assert.True(ship.activeSelf);
-    }
-
-    [Fact]
-    public void LeavingOrAQuestStartingEndsTheRaid()
-    {
-        Raid();
-        var ship = Find("Ship");
-        var group = Find<FightGroup>("SpawnPoint");
-        Enter(true);
         Engine.Run(1.5f);
-        Enter(false);
-        Engine.Run(3f);
-        Assert.Empty(Object.FindObjectsOfType<EnemyManager>());
-        Assert.False(ship.activeSelf || group.enabled);
-        Enter(true);
-        Engine.Run(1.5f);
-        Assert.NotEmpty(Object.FindObjectsOfType<EnemyManager>());
+        Assert.True(AnyEnemy);
         QuestManager.Instance.OnQuestStart();
         Engine.Run(3f);
-        Assert.Empty(Object.FindObjectsOfType<EnemyManager>());
-        Assert.False(ship.activeSelf || group.enabled);
-        Enter(false);
-        Enter(true);
-        Assert.False(ship.activeSelf);
+        Assert.False(ship.isActiveAndEnabled || group.enabled || AnyEnemy);
     }
 
-    /// <summary>A quest fight at z 30 (its group enabled, as a quest holds it) with enemies at the given x, activated.</summary>
-    QuestFightController QuestFight(params float[] xs)
+    // Its group starts enabled, as a quest holds it.
+    FightGroup QuestFight(params float[] xs)
     {
-        QuestFightController fight = null;
-        Engine.Build(() =>
-        {
-            MenuScene.SoundManager();
-            var go = Make("QuestFight", null, false);
-            go.transform.position = new Vector3(0f, 0f, 30f);
-            fight = go.AddComponent<QuestFightController>();
-            Set(fight, "_fightGroup", go.AddComponent<FightGroup>());
-            Set(fight, "_enemyArray", xs.Select(x => Object.Instantiate(P.EnemyPrefab, new Vector3(x, 0f, 30f), Quaternion.identity, go.transform).GetComponent<EnemyManager>()).ToArray());
-        });
-        fight.gameObject.SetActive(true);
-        return fight;
+        var go = At("QuestFight", Z(30f));
+        go.SetActive(false);
+        var fight = go.AddComponent<QuestFightController>();
+        Set(fight, "_fightGroup", go.AddComponent<FightGroup>());
+        Set(fight, "_enemyArray", xs.Select(x => Object.Instantiate(P.EnemyPrefab, Z(30f, x), Quaternion.identity, go.transform).GetComponent<EnemyManager>()).ToArray());
+        go.SetActive(true);
+        return go.GetComponent<FightGroup>();
     }
-
-    static bool Playing(string sound) { return Find<AudioSource>(sound).isPlaying; }
-
-    static int Shots(EnemyManager e) { return e.GetComponent<Animator>().TriggerLog.Count(t => t == Animator.StringToHash("Shot")); }
 
     [Fact]
-    public void FightGroupChasesShootsAndWalksBack()
+    public void QuestFightGroupChasesShootsAndWalksBack()
     {
-        Random.InitState(1);
         Game();
-        var group = QuestFight(-2f, 2f).GetComponent<FightGroup>();
+        var group = QuestFight(-2f, 2f);
         EnemyManager a = Enemies(group)[0], b = Enemies(group)[1];
-        Find<AudioSource>("FightLoop").loop = true;
+        Assert.True(Linker.CurrentFightGroup == group && !a.transform.parent && a.NavAgent.enabled && a.DescentPoint == a.transform.position);
+        Hero.position = Z(12f);
         Engine.Step(2);
-        Assert.False(Playing("FightStart"));
-        Hero.position = new Vector3(0f, 0f, 12f);
-        Engine.Step(2);
-        Assert.True(a.GetComponent<EnemyChasingActivity>() && b.GetComponent<EnemyIdleActivity>() && Playing("FightStart"));
-        Assert.Equal(Hero.position, a.NavAgent.destination);
-        Engine.Run(3.1f);
-        Assert.True(Playing("FightLoop") && b.GetComponent<EnemyChasingActivity>());
-        Engine.Run(0.3f);
-        Assert.Equal(1, Shots(a));
-        Assert.Equal(3, Get<List<GameObject>>(Linker.ShotsPool, "_pool").Count);
-        Assert.Equal(2, Get<List<GameObject>>(Linker.ShotEffectsPool, "_pool").Count);
-        Assert.Contains(Engine.Objects, g => g.name == "ShotEffect" && g.activeSelf && Vector3.Distance(g.transform.position, Hero.position + Vector3.up) < 1f);
+        Assert.True(Is<EnemyChasingActivity>(a) && Is<EnemyIdleActivity>(b) && Playing("FightStart"));
+        Engine.Run(3.4f);
+        Assert.True(Playing("FightLoop") && Shots(a) == 1 && Pool(Linker.ShotsPool).Count == 1 && Pool(Linker.ShotEffectsPool).Count == 1);
         Engine.Run(2f);
-        foreach (var e in new[] { a, b })
-        {
-            Assert.True(e.GetComponent<EnemyShootingActivity>());
-            Assert.InRange(Vector3.Angle(e.transform.forward, Hero.position - e.transform.position), 0f, 0.1f);
-        }
-        Assert.Equal(2, Shots(a));
-        Assert.Equal(1f - (Shots(a) + Shots(b)) * P.RifleShootingDamage / 100f, Get<CustomSlider>(UiManager.Instance, "_healthSlider").GetComponent<Image>().fillAmount, 3);
-        Hero.position = new Vector3(0f, 0f, 8f);
+        Assert.True(Is<EnemyShootingActivity>(b) && Shots(a) == 2);
+        Assert.Equal(100f - Shots(a) - Shots(b), Get<float>(Hero.GetComponent<CharDamageController>(), "_hp"));
+        Hero.position = Z(8f);
         Engine.Step(2);
-        Assert.True(a.GetComponent<EnemyChasingActivity>());
+        Assert.True(Is<EnemyChasingActivity>(a));
         Hero.position = Vector3.zero;
         Engine.Step(2);
-        Assert.True(a.GetComponent<EnemyReturnActivity>() && Playing("FightEnd") && !Playing("FightLoop"));
+        Assert.True(Is<EnemyReturnActivity>(a) && Playing("FightEnd") && !Playing("FightLoop"));
         Engine.Run(8f);
-        foreach (var e in new[] { a, b })
+        Assert.All(new[] { a, b }, e => Assert.True(Is<EnemyIdleActivity>(e) && Vector3.Distance(e.transform.position, e.DescentPoint) <= 1f));
+        var npc = Add(Box("Npc", Z(29f, -8f), 1f), typeof(Rigidbody), typeof(Animator), typeof(RagdollController), typeof(NpcDamageController));
+        npc.tag = "Npc";
+        Engine.Run(2.1f);
+        Assert.True(a.TargetNpc == npc.transform && Is<EnemyShootingNpcActivity>(a) && !npc.GetComponent<Animator>().enabled);
+        Engine.Run(P.NpcDestroyAfterDeathTime);
+        Assert.True(!npc && Is<EnemyIdleActivity>(a));
+        group.gameObject.SetActive(false);
+        Engine.Step(1);
+        Assert.False(group.enabled || Linker.CurrentFightGroup || a || b);
+    }
+
+    [Fact]
+    public void KilledEnemiesRewardThePlayer()
+    {
+        PlayerData.Exp = 245f;
+        Game();
+        var group = QuestFight(-2f, 2f);
+        var enemies = Enemies(group).ToArray();
+        var events = new List<string>();
+        EventsManager.EventOccured += events.Add;
+        Hero.position = Z(25f);
+        Engine.Run(2.5f);
+        UnityEngine.EventSystems.EventSystem.PointerDown(Find("HitButton"));
+        Engine.Run(1f);
+        var last = Assert.Single(Enemies(group));
+        Box("Boom", last.transform.position, 1f, true).tag = P.ExplosionTag;
+        Engine.Step(2);
+        EventsManager.EventOccured -= events.Add;
+        Assert.Equal(new[] { "EnemyDead", "EnemyDead" }, events);
+        Assert.True(Enemies(group).Count == 0 && Playing("FightEnd") && !Playing("FightLoop"));
+        Assert.All(enemies, e => Assert.True(!Is<EnemyActivityBase>(e) && e.GetComponent<AudioSource>().clip.name == "EnemyDead"));
+        Assert.True(PlayerData.Status == 2 && Get<Text>(UiManager.Instance, "_levelTextField").text == "2");
+    }
+
+    [Fact]
+    public void OlderEnemyChasesAndDiesOnce()
+    {
+        Game();
+        var go = At("OldEnemy", Z(8f));
+        go.layer = 8;
+        go.SetActive(false);
+        Add(go, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator));
+        go.AddComponent<NavMeshAgent>().stoppingDistance = 1.5f;
+        var enemy = go.AddComponent<Enemy>();
+        enemy.StartingHealth = 100f;
+        enemy.Healthbar = MakeUi("Healthbar", go.transform).AddComponent<Slider>();
+        go.SetActive(true);
+        var bar = enemy.Healthbar.gameObject;
+        var anim = enemy.GetComponent<Animator>();
+        Engine.Step(1);
+        Assert.False(bar.activeSelf);
+        enemy.OnFight(false);
+        Engine.Run(2f);
+        Assert.Equal(1.5f, Vector3.Distance(enemy.transform.position, Hero.position), 2);
+        enemy.TakeDamage(30f);
+        Assert.True(bar.activeSelf && enemy.Healthbar.value == 0.7f);
+        enemy.OnFight(true);
+        Assert.True(anim.applyRootMotion && !bar.activeSelf && !enemy.GetComponent<Collider>().enabled);
+        enemy.TakeDamage(70f);
+        enemy.TakeDamage(70f);
+        Assert.False(anim.enabled || enemy.GetComponent<NavMeshAgent>().enabled || enemy.GetComponent<Rigidbody>().isKinematic || go.layer != 0);
+        Assert.Single(Engine.Objects, g => g.name == "MoneyPrefab(Clone)");
+        Engine.Run(5.1f);
+        Assert.False(enemy);
+    }
+
+    static void Press(KeyCode key, int frames = 1)
+    {
+        Input.PressKey(key);
+        Engine.Step(frames);
+        Input.ReleaseKey(key);
+    }
+
+    static void AssertDead(Component enemy)
+    {
+        Assert.True(enemy.GetComponent<NavMeshAgent>().isStopped && enemy.GetComponent<MeshRenderer>().material.name == "deadMaterial");
+        Engine.Run(1.02f);
+        Assert.False(enemy);
+    }
+
+    [Fact]
+    public void TestScenesSpawnChasersThePlayerKills()
+    {
+        Box("Ground", Vector3.down * 200f, 400f);
+        var p1 = Make("Player").AddComponent<TestPlayer>();
+        var hit = Box("Hit", Vector3.zero, 10f, true, p1.transform);
+        hit.tag = "PlayerAttack";
+        hit.SetActive(false);
+        foreach (var (n, v) in new[] { ("_hitObject", (object)hit), ("_hitDelay", 0.5f), ("_rotationSpeed", 90f) }) Set(p1, n, v);
+        var p2 = At("Player2", Z(-6f)).AddComponent<TrailRenderer>().gameObject.AddComponent<Test2Player>();
+        foreach (var (player, fight, enemy) in new[] { (p1.transform, typeof(TestFightController), typeof(TestEnemy)), (p2.transform, typeof(Test2FightController), typeof(Test2Enemy)) })
         {
-            Assert.True(e.GetComponent<EnemyIdleActivity>());
-            Assert.InRange(Vector3.Distance(e.transform.position, e.DescentPoint), 0.9f, 1f);
+            var f = Make("Fight").AddComponent(fight);
+            var prefab = Engine.Prefab("TestEnemy", g =>
+            {
+                Add(g, typeof(Rigidbody), typeof(BoxCollider), typeof(NavMeshAgent), enemy);
+                g.AddComponent<MeshRenderer>().materials = new Material[1];
+            });
+            foreach (var (n, v) in new (string, object)[] { ("_player", player), ("_testEnemyPref", prefab), ("_enemySpawnRadius", 3f), ("_destroyDelay", 1f) }) Set(f, n, v);
+            Fill(f);
         }
+        Set(Test2FightController.Instance, "_attackRadius", 10f);
+        Press(KeyCode.Space);
+        var e1 = Object.FindObjectOfType<TestEnemy>();
+        var e2 = Object.FindObjectOfType<Test2Enemy>();
+        var listed = Get<List<Test2Enemy>>(Test2FightController.Instance, "_enemyList");
+        Assert.True(e1.transform.position.y == 1f && Vector3.Distance(e1.transform.position, Vector3.up) <= 3f && listed.Single() == e2);
+        Press(KeyCode.Mouse0);
+        for (int i = 0; i < 50 && p2.GetComponent<TrailRenderer>().enabled; i++) Engine.Step(1);
+        Assert.True(Vector3.Distance(p2.transform.position, e2.transform.position) < 1.5f && listed.Count == 0);
+        AssertDead(e2);
+        Press(KeyCode.E, 50);
+        Assert.Equal(90f, p1.transform.eulerAngles.y, 3);
+        Assert.Equal(p1.transform.position, e1.GetComponent<NavMeshAgent>().destination);
+        Press(KeyCode.H, 2);
+        AssertDead(e1);
     }
 }

@@ -433,7 +433,7 @@ namespace UnityEngine
             else if (da) ra.transform.position += push;
             else rb.transform.position -= push;
             if (da && Vector3.Dot(ra.velocity, n) < 0f) ra.velocity -= n * Vector3.Dot(ra.velocity, n);
-            if (db && Vector3.Dot(rb.velocity, -n) < 0f) rb.velocity += n * Vector3.Dot(rb.velocity, -n) * -1f;
+            if (db && Vector3.Dot(rb.velocity, -n) < 0f) rb.velocity += n * Vector3.Dot(rb.velocity, -n);
         }
 
         private static void Send(Collider target, string message, object arg)
