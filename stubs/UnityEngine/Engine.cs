@@ -97,10 +97,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             Physics.Reset();
             Advertisements.Advertisement.Reset();
-            foreach (var hook in ResetHooks) hook();
         }
-        /// <summary>Plug-in stand-ins add their own reset here.</summary>
-        public static readonly List<Action> ResetHooks = new List<Action>();
 
         /// <summary>Every object of the loaded scene, also those of a build that has not woken yet.</summary>
         public static IEnumerable<GameObject> Objects { get { return s_Objects.Where(g => !g.m_Destroyed); } }
