@@ -105,8 +105,12 @@ public static class GameScene
         gun.AddComponent<Animator>();
         gun.AddComponent<Aim>();
         var launcher = gun.AddComponent<RocketLauncher>();
-        Set(launcher, "_muzzlePoint", Make("Muzzle", gun.transform).transform);
-        Set(launcher, "ShotOriginPoint", Make("ShotOrigin", gun.transform).transform);
+        var muzzle = Make("Muzzle", gun.transform).transform;
+        var origin = Make("ShotOrigin", gun.transform).transform;
+        // The barrel's end lies outside the hero's collider, so a missile does not start inside him.
+        muzzle.localPosition = origin.localPosition = new Vector3(0f, 0f, 0.5f);
+        Set(launcher, "_muzzlePoint", muzzle);
+        Set(launcher, "ShotOriginPoint", origin);
         gun.transform.localPosition = new Vector3(0.3f, 1.4f, 0.3f);
         var wings = Make("Wings", hero.transform);
         wings.AddComponent<Animator>();
