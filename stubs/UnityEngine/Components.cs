@@ -149,19 +149,6 @@ namespace UnityEngine
             }
         }
         public static Camera current { get { return main; } }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            var local = transform.InverseTransformPoint(position);
-            float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float z = Mathf.Abs(local.z) < 1e-5f ? 1e-5f : local.z;
-            return new Vector3(Screen.width * 0.5f + local.x * f / z, Screen.height * 0.5f + local.y * f / z, local.z);
-        }
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            var dir = new Vector3(position.x - Screen.width * 0.5f, position.y - Screen.height * 0.5f, f);
-            return new Ray(transform.position, transform.TransformDirection(dir));
-        }
     }
 
     public enum LightType { Spot, Directional, Point }

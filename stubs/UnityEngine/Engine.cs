@@ -28,8 +28,6 @@ namespace UnityEngine
         public static readonly List<string> Log = new List<string>();
         /// <summary>Prints the log to the console as it is written (the host turns it on).</summary>
         public static bool Echo = true;
-        /// <summary>Called after each scene load with the scene's name.</summary>
-        public static event Action<string> SceneLoaded;
 
         private class InvokeEntry { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
 
@@ -346,7 +344,6 @@ namespace UnityEngine
             Debug.Log("Scene loaded: " + name);
             SceneManagement.SceneManager.SetActive(name);
             Build(s_Scenes[name]);
-            SceneLoaded?.Invoke(name);
         }
 
         // ---------------- messages ----------------
