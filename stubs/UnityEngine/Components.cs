@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return Animator.StringToHash(name); }
     }
 
     public class Texture : Object
@@ -50,24 +49,16 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public int renderQueue { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
         public Color GetColor(string name) { return m_Colors.TryGetValue(name, out var c) ? c : Color.white; }
         public void SetFloat(string name, float value) { }
-        public void SetTexture(string name, Texture value) { if (name == "_MainTex") mainTexture = value; }
     }
 
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
         public Bounds bounds { get; set; }
-    }
-    public class MeshFilter : Component
-    {
-        public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     /// <summary>Bounds follow the transform: a scene sets them in world space and they move with the object.</summary>
@@ -77,10 +68,7 @@ namespace UnityEngine
         private Vector3 m_BoundsOffset;
         private Vector3? m_BoundsSize;
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool receiveShadows { get; set; }
         public Bounds bounds
         {
             get { return new Bounds(transform.position + m_BoundsOffset, m_BoundsSize ?? transform.lossyScale); }
@@ -94,51 +82,31 @@ namespace UnityEngine
         public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
         /// <summary>A copy of the array, as in Unity: assign it back to change the renderer.</summary>
         public Material[] materials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
     }
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-    }
 
     public class LineRenderer : Renderer
     {
         private Vector3[] m_Positions = new Vector3[2];
-        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
-        public bool useWorldSpace { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
-        public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
     }
 
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
         public bool autodestruct { get; set; }
-        public bool emitting { get; set; } = true;
         public void Clear() { }
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
         public RenderTexture targetTexture { get; set; }
         public static Camera main
         {
@@ -151,12 +119,9 @@ namespace UnityEngine
         public static Camera current { get { return main; } }
     }
 
-    public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
     }
 
@@ -201,10 +166,8 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system) { m_System = system; }
             public float duration { get { return m_System.duration; } }
             public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
-            public float startLifetimeMultiplier { get { return m_System.startLifetime; } set { m_System.startLifetime = value; } }
         }
     }
-    public class ParticleSystemRenderer : Renderer { }
 
     public class AudioClip : Object
     {
@@ -213,11 +176,6 @@ namespace UnityEngine
         public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
 
     /// <summary>Keeps the play, pause and stop state; a clip that is not looped stops after its length.</summary>
     public class AudioSource : Behaviour
@@ -227,15 +185,11 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public float time { get; set; }
         /// <summary>How often Play was called: no sound here, so tests read this.</summary>
         public int PlayCount { get; private set; }
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
         public void Play() { m_Playing = true; m_Paused = false; time = 0f; PlayCount++; }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { PlayCount++; }
         public void Stop() { m_Playing = false; m_Paused = false; time = 0f; }
         public void Pause() { if (m_Playing) m_Paused = true; }
         public void UnPause() { m_Paused = false; }
@@ -255,12 +209,9 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public int fullPathHash { get; internal set; }
-        public int shortNameHash { get { return fullPathHash; } }
         public float normalizedTime { get; internal set; }
-        public bool IsName(string name) { return fullPathHash == Animator.StringToHash(name); }
     }
 
-    public class RuntimeAnimatorController : Object { }
 
     /// <summary>Holds the parameters by hash. There are no clips: animation events are sent by the host with SendMessage.</summary>
     public class Animator : Behaviour
@@ -275,9 +226,7 @@ namespace UnityEngine
         public readonly List<int> TriggerLog = new List<int>();
         public bool applyRootMotion { get; set; }
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public Vector3 deltaPosition { get { return Vector3.zero; } }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
 
         public static int StringToHash(string name)
         {
@@ -319,9 +268,7 @@ namespace UnityEngine
         public bool IsTriggerSet(string name) { return m_Triggers.Contains(StringToHash(name)); }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { m_State = StringToHash(stateName); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { m_State = stateNameHash; }
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { fullPathHash = m_State }; }
-        public void Rebind() { m_Floats.Clear(); m_FloatSpeeds.Clear(); m_Ints.Clear(); m_Bools.Clear(); m_Triggers.Clear(); }
         public void Update(float deltaTime) { }
     }
 }

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in (math types): Vector2/3/4, Quaternion, Mathf, Color, Color32, Bounds, Rect, Ray, Random.
+// Part of the Unity engine stand-in (math types): Vector2/3, Quaternion, Mathf, Color, Bounds, Rect, Ray, Random.
 using System;
 using System.Globalization;
 
@@ -191,12 +191,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
-    public struct Vector4
-    {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-    }
 
     // Rotations are left-handed (+x right, +y up, +z forward); positive angles turn clockwise
     // when looking along the axis. Euler angles apply Z, then X, then Y (about world axes).
@@ -581,17 +575,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
-    public struct Color32
-    {
-        public byte r, g, b, a;
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        static byte ToByte(float f) => (byte)Mathf.Round(Mathf.Clamp01(f) * 255f);
-        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
-    }
 
     // Axis-aligned box: center and half-size.
     public struct Bounds

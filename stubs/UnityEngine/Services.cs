@@ -21,13 +21,9 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get { return (float)s_Time; } }
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static int frameCount { get; private set; }
         /// <summary>Scaled frame time; inside FixedUpdate it is the fixed step, as in Unity.</summary>
         public static float deltaTime { get { return Engine.s_InFixedStep ? fixedDeltaTime : unscaledDeltaTime * timeScale; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
 
         internal static void Reset()
         {
@@ -54,7 +50,6 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -70,10 +65,7 @@ namespace UnityEngine
         private static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get; set; }
-        public static bool anyKey { get { return s_Held.Count > 0; } }
         public static Touch[] touches { get { return s_Touches; } }
-        public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
 
         // host side
         public static void PressKey(KeyCode key) { s_NextDown.Add(key); }
@@ -109,7 +101,6 @@ namespace UnityEngine
         }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static float GetAxis(string name) { return s_Axes.TryGetValue(name, out var v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static bool GetButton(string name) { return GetAxis(name) != 0f; }
@@ -131,7 +122,6 @@ namespace UnityEngine
 
     public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -139,12 +129,10 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage { get; set; }
         public static NetworkReachability internetReachability { get; set; }
         public static string persistentDataPath { get; set; }
         public static bool QuitRequested { get; private set; }
-        public static int targetFrameRate { get; set; }
 
         internal static void Reset(string dataPath)
         {
@@ -187,13 +175,9 @@ namespace UnityEngine
         }
         public static void SetInt(string key, int value) { s_Values[key] = value; }
         public static void SetFloat(string key, float value) { s_Values[key] = value; }
-        public static void SetString(string key, string value) { s_Values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return s_Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return s_Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return s_Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
-        public static void DeleteAll() { s_Values.Clear(); }
     }
 
     /// <summary>Assets the host registered, then text files under the output's Resources folder (any extension).</summary>
@@ -210,7 +194,6 @@ namespace UnityEngine
             return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
         }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static void UnloadUnusedAssets() { }
     }
 
     /// <summary>Unity's rules: public (or [SerializeField]) fields of [Serializable] types; no constructors run.</summary>
@@ -269,7 +252,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { Write("Exception: " + e); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -281,7 +263,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
     }
@@ -306,7 +287,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
         public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -325,7 +305,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded { get { return name != null; } }
     }
 
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -335,7 +314,6 @@ namespace UnityEngine.SceneManagement
         internal static void SetActive(string name) { s_Active = new Scene { name = name, buildIndex = s_BuildOrder.IndexOf(name) }; }
         public static Scene GetActiveScene() { return s_Active; }
         public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestScene(sceneName); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestScene(s_BuildOrder[sceneBuildIndex]); }
     }
 }

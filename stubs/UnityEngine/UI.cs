@@ -38,7 +38,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
-        public int pointerId { get; set; }
     }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -79,7 +78,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
     public class MaskableGraphic : Graphic { }
@@ -87,14 +85,12 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
         private float m_FillAmount = 1f;
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
         public void SetNativeSize()
         {
@@ -102,10 +98,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-    }
 
     public class Mask : Behaviour { }
 
@@ -135,7 +127,6 @@ namespace UnityEngine.UI
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
         public bool wholeNumbers { get; set; }
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
         public float value
         {
             get { return m_Value; }
@@ -150,10 +141,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn { get; set; }
-    }
 }
 
 namespace UnityEngine
@@ -163,13 +150,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
-        public Camera worldCamera { get; set; }
-    }
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
 
@@ -181,8 +161,6 @@ namespace UnityEngine.AI
         private Vector3 m_Destination;
         private bool m_HasPath;
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool updatePosition { get; set; } = true;
@@ -191,8 +169,6 @@ namespace UnityEngine.AI
         public bool hasPath { get { return m_HasPath; } }
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public Vector3 velocity { get; set; }
-        public Vector3 desiredVelocity { get { return velocity; } }
-        public Vector3 nextPosition { get { return transform.position; } set { } }
         public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
         public float remainingDistance { get { return m_HasPath ? Vector3.Distance(Flat(transform.position), Flat(m_Destination)) : 0f; } }
 
@@ -205,10 +181,8 @@ namespace UnityEngine.AI
             m_HasPath = true;
             return true;
         }
-        public void ResetPath() { m_HasPath = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; }
         public void Resume() { isStopped = false; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; return true; }
 
         internal override void EngineUpdate(float dt)
         {
@@ -234,10 +208,6 @@ namespace UnityEngine.AI
         public const int AllAreas = -1;
     }
 
-    public struct NavMeshHit
-    {
-        public Vector3 position { get; set; }
-    }
 }
 
 namespace UnityEngine.Advertisements
@@ -246,7 +216,6 @@ namespace UnityEngine.Advertisements
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback { get; set; }
-        public string gamerSid { get; set; }
     }
 
     /// <summary>Unity Ads stand-in: initializes when asked, but no ad is ever ready unless a test's own call makes one ready.</summary>
@@ -255,7 +224,6 @@ namespace UnityEngine.Advertisements
         private static readonly Dictionary<string, ShowResult> s_Ready = new Dictionary<string, ShowResult>();
         public static bool isSupported { get { return true; } }
         public static bool isInitialized { get; private set; }
-        public static bool isShowing { get { return false; } }
         public static string GameId { get; private set; }
         public static void Initialize(string gameId, bool testMode = false)
         {
