@@ -140,8 +140,10 @@ public class EnemyTests : GameTest
         Hero.position = Vector3.zero;
         Engine.Step(2);
         Assert.True(Is<EnemyReturnActivity>(a) && Playing("FightEnd") && !Playing("FightLoop"));
+        // From here the walk ends a rounding error short of the stopping point.
+        a.transform.position = new Vector3(-0.52f, 0f, 23.36f);
         Engine.Run(8f);
-        Assert.All(new[] { a, b }, e => Assert.True(Is<EnemyIdleActivity>(e) && Vector3.Distance(e.transform.position, e.DescentPoint) <= 1f));
+        Assert.All(new[] { a, b }, e => Assert.True(Is<EnemyIdleActivity>(e) && Vector3.Distance(e.transform.position, e.DescentPoint) <= 1.001f));
         var npc = Add(Box("Npc", Z(29f, -8f), 1f), typeof(Rigidbody), typeof(Animator), typeof(RagdollController), typeof(NpcDamageController));
         npc.tag = "Npc";
         Engine.Run(2.1f);

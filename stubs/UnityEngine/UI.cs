@@ -170,7 +170,8 @@ namespace UnityEngine.AI
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public Vector3 velocity { get; set; }
         public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
-        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(Flat(transform.position), Flat(m_Destination)) : 0f; } }
+        // An agent within the arrival tolerance of its stopping point has arrived.
+        public float remainingDistance { get { float d = m_HasPath ? Vector3.Distance(Flat(transform.position), Flat(m_Destination)) : 0f; return d - stoppingDistance <= 1e-3f ? Mathf.Min(d, stoppingDistance) : d; } }
 
         private static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
 
@@ -190,7 +191,7 @@ namespace UnityEngine.AI
             if (!m_HasPath || isStopped || dt <= 0f) return;
             var to = Flat(m_Destination) - Flat(transform.position);
             float dist = to.magnitude;
-            if (dist <= Mathf.Max(stoppingDistance, 1e-3f)) return;
+            if (dist - stoppingDistance <= 1e-3f) return;
             float step = Mathf.Min(speed * dt, dist - stoppingDistance);
             if (step <= 0f) return;
             var dir = to / dist;
