@@ -13,7 +13,7 @@ public static class GameScene
 {
     public static Linker Linker { get { return Linker.Instance; } }
 
-    /// <summary>The shared tuning asset, with blank prefabs that a job replaces with its own.</summary>
+    /// <summary>The shared tuning asset: the missile, explosion and enemy prefabs, and blank effects.</summary>
     public static GlobalParams MakeParams()
     {
         var p = ScriptableObject.CreateInstance<GlobalParams>();
@@ -21,12 +21,13 @@ public static class GameScene
         p.PanicObjectTag = "Panic";
         p.RifleShotPrefab = Engine.Prefab("RifleShot", g => { });
         p.RifleShotEffect = new[] { Engine.Prefab("RifleShotEffect", g => { }) };
-        p.FlaregunMissilePrefab = Engine.Prefab("Missile", g => { });
+        p.FlaregunMissilePrefab = Engine.Prefab("Missile", g =>
+            { g.AddComponent<Rigidbody>().useGravity = false; g.AddComponent<SphereCollider>().radius = 0.1f; g.AddComponent<Missile>(); });
         p.FlaregunMuzzleFlashPrefab = Engine.Prefab("MuzzleFlash", g => { });
-        p.ExplosionPrefab = Engine.Prefab("Explosion", g => { });
+        p.ExplosionPrefab = Engine.Prefab("Explosion", g => { g.tag = p.ExplosionTag; g.AddComponent<SphereCollider>().isTrigger = true; });
         p.CarExplosionPrefab = Engine.Prefab("CarExplosion", g => { });
         p.BurnedMat = new Material((Shader)null) { name = "Burned" };
-        p.EnemyPrefab = Engine.Prefab("Enemy", g => { });
+        p.EnemyPrefab = Engine.Prefab("Enemy", GamePrefabs.Enemy);
         p.JumpHitEffectPrefab = Engine.Prefab("JumpHitEffect", g => { });
         p.AidsEffectPrefab = Engine.Prefab("AidsEffect", g => { });
         p.HiddenEffectPrefab = Engine.Prefab("HiddenEffect", g => { });
@@ -52,11 +53,17 @@ public static class GameScene
         Set(linker, "_playerTransform", hero.transform);
         Set(linker, "_localizationData", Resources.Load<TextAsset>("LocalizationData"));
         Fill(linker);
+        GamePrefabs.FillPools(linker);
 
         Hud();
         var quests = Make("QuestManager").AddComponent<QuestManager>();
+        quests.QuestStartMarkerPref = Engine.Prefab("QuestMarker", GamePrefabs.QuestMarker);
         Fill(quests);
-        Fill(Make("Mayor").AddComponent<Mayor>());
+        var mayor = Make("Mayor").AddComponent<Mayor>();
+        mayor.CitizenPrefabs = new[] { Engine.Prefab("Citizen", GamePrefabs.Citizen) };
+        mayor.TrafficPrefabs = new[] { Engine.Prefab("Car", GamePrefabs.Car) };
+        mayor.MoneyPrefab = Engine.Prefab("Money", GamePrefabs.Money);
+        Fill(mayor);
         Minimap();
     }
 

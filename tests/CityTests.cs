@@ -57,18 +57,6 @@ public class CityTests : GameTest
             Trigger<BoxCollider>(detector).size = new Vector3(40f, 10f, 40f);
             d = District<DistrictController>(detector.AddComponent<DistrictDetector>().transform, 4f, 2f);
         });
-        Mayor.Instance.CitizenPrefabs = new[] { Engine.Prefab("Citizen", g =>
-        {
-            g.AddComponent<Rigidbody>().isKinematic = true;
-            g.AddComponent<CapsuleCollider>().center = Vector3.up;
-            foreach (var t in new[] { typeof(Animator), typeof(NavMeshAgent), typeof(RagdollController), typeof(CitizenAnimatorController), typeof(AudioSource) })
-                g.AddComponent(t);
-            var scream = new NamedClip { Clip = AudioClip.Create("Scream", 1f), SoundName = SoundManager.SoundName.PanicScream };
-            Set(g.AddComponent<SoundPlayer3D>(), "_clips", new[] { scream });
-            Set(g.AddComponent<NpcDamageController>(), "_isCitizen", true);
-            g.AddComponent<CitizenEntity>();
-            Make("Hips", g.transform).AddComponent<BoxCollider>().gameObject.AddComponent<Rigidbody>();
-        }) };
         return d;
     }
 
@@ -123,7 +111,7 @@ public class CityTests : GameTest
         Engine.Step(2);
         var scream = walker.GetComponent<AudioSource>();
         Assert.Equal(6f, walker.speed);
-        Assert.True(walker.GetComponent<Animator>().IsTriggerSet("Run") && scream.isPlaying && scream.clip.name == "Scream");
+        Assert.True(walker.GetComponent<Animator>().IsTriggerSet("Run") && scream.isPlaying && scream.clip.name == "PanicScream");
         Engine.Run(1.5f);
         Assert.Equal(2f, walker.speed);
     }
@@ -133,21 +121,6 @@ public class CityTests : GameTest
     {
         Game(() => District<TrafficDistrict>(null, 10f, 4f));
         Palette.ClearRandomColorsList();
-        Mayor.Instance.TrafficPrefabs = new[] { Engine.Prefab("Car", g =>
-        {
-            g.layer = GameHost.Params.PullLayerIndex;
-            g.AddComponent<Rigidbody>();
-            g.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 4f);
-            g.AddComponent<CarAIControl>();
-            var mesh = Make("Mesh", g.transform).AddComponent<MeshRenderer>();
-            mesh.materials = new[] { "body", "Paint" }.Select(n => new Material((Shader)null) { name = n }).ToArray();
-            g.AddComponent<CarPainterScript>().MeshToBePainted = mesh;
-            var damage = g.AddComponent<TrafficDamageController>();
-            Set(damage, "_mainMesh", mesh);
-            Set(damage, "_wheelTransforms", new[] { Make("Wheel", g.transform) });
-            Set(damage, "_wheelColliders", new[] { Make("Wheel", g.transform) });
-            g.AddComponent<TrafficEntity>().FrontEdge = At(Make("FrontEdge", g.transform), 0f, 0f, 2.1f).transform;
-        }) };
     }
 
     [Fact]

@@ -20,13 +20,9 @@ public class CombatTests : GameTest
     private static int Count(string name) => Engine.Objects.Count(g => g.name == name);
     private static void Hurt(float damage) => Linker.PlayerDamageCtr.TakeDamage(damage);
 
-    /// <summary>Play from the menu (offer closed), with missile and explosion placeholders, on a floor.</summary>
+    /// <summary>Play from the menu (offer closed), on a floor.</summary>
     private void Play()
     {
-        var p = GameHost.Params;
-        p.FlaregunMissilePrefab = Engine.Prefab("Missile", g =>
-            { g.AddComponent<Rigidbody>().useGravity = false; g.AddComponent<SphereCollider>().radius = 0.1f; g.AddComponent<Missile>(); });
-        p.ExplosionPrefab = Engine.Prefab("Explosion", g => { g.tag = p.ExplosionTag; g.AddComponent<SphereCollider>().isTrigger = true; });
         Engine.LoadScene("Menu");
         Engine.Step(2);
         EventSystem.Click(Find("PlayButton"));

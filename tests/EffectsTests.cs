@@ -97,22 +97,21 @@ public class EffectsTests : GameTest
     public void EffectsCleanUpAfterTheirParticlesOrTimeAndTapsHide()
     {
         Engine.LoadScene("Game");
-        var pool = Linker.ShotEffectsPool;
-        var hit = Build<PooledParticle>("Hit", p => { p.gameObject.AddComponent<ParticleSystem>(); p.gameObject.SetActive(false); }).gameObject;
-        pool.ReturnObjectToPool(hit);
+        var hit = Linker.ShotEffectsPool.GetObjectFromPool();
+        var pool = Get<List<GameObject>>(Linker.ShotEffectsPool, "_pool");
         var boom = Build<CFX_AutoDestructShuriken>("Boom").gameObject;
         var smoke = Build<CFX_AutoDestructShuriken>("Smoke", s => s.OnlyDeactivate = true).gameObject;
         var timer = Build<DisableTimer>("Timer", d => Set(d, "_timeToDisable", 1f)).gameObject;
         var tip = Build<TapToHide>("Tip").gameObject;
         EventSystem.PointerDown(tip);
-        pool.GetObjectFromPool().SetActive(true);
+        hit.SetActive(true);
         Engine.Run(1.9f);
         Assert.True(!tip.activeSelf && boom && smoke.activeSelf && hit.activeSelf && !timer.activeSelf);
-        Assert.Null(pool.GetObjectFromPool());
+        Assert.DoesNotContain(hit, pool);
         timer.SetActive(true);
         Engine.Run(0.5f);
         Assert.True(boom && smoke.activeSelf);
-        Assert.Same(hit, pool.GetObjectFromPool());
+        Assert.True(pool.Remove(hit));
         Engine.Run(0.2f);
         Assert.True(!boom && smoke && !smoke.activeSelf && !hit.activeSelf && timer.activeSelf);
         smoke.SetActive(true);
@@ -120,7 +119,7 @@ public class EffectsTests : GameTest
         Engine.Run(1.5f);
         Assert.True(smoke.activeSelf && hit.activeSelf && !timer.activeSelf);
         Engine.Run(1f);
-        Assert.True(!smoke.activeSelf && !hit.activeSelf && pool.GetObjectFromPool() == hit);
+        Assert.True(!smoke.activeSelf && !hit.activeSelf && pool.Remove(hit));
     }
 
     [Fact]

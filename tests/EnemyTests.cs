@@ -37,27 +37,11 @@ public class EnemyTests : GameTest
     void Game()
     {
         Random.InitState(1);
-        P.EnemyPrefab = Engine.Prefab("Enemy", g =>
-        {
-            Add(g, typeof(Rigidbody), typeof(Animator), typeof(NpcAnimatorController), typeof(EnemyDescentController), typeof(RagdollController), typeof(NpcDamageController));
-            g.AddComponent<CapsuleCollider>().center = Vector3.up;
-            g.AddComponent<NavMeshAgent>().enabled = false;
-            g.AddComponent<AudioSource>();
-            Set(g.AddComponent<SoundPlayer3D>(), "_clips", new[] { new NamedClip { SoundName = SoundManager.SoundName.EnemyDead, Clip = AudioClip.Create("EnemyDead", 1f) } });
-            g.AddComponent<EnemyManager>();
-            var rifle = At("Rifle", Z(0.5f, 0f, 1.4f), g.transform);
-            Fill(rifle.AddComponent<SoundPlayer3D>());
-            Set(rifle.AddComponent<Rifle>(), "ShotOriginPoint", rifle.transform);
-        });
         Engine.LoadScene("Game");
         Engine.Build(() =>
         {
             MenuScene.SoundManager().transform.Find("FightLoop").GetComponent<AudioSource>().loop = true;
             Box("Ground", Vector3.down * 200f, 400f);
-            var shot = Make("Shot", null, false);
-            shot.AddComponent<Rigidbody>().isKinematic = shot.AddComponent<SphereCollider>().isTrigger = true;
-            Pool(Linker.ShotsPool).Add(shot.AddComponent<RifleShot>().gameObject);
-            for (int i = 0; i < 2; i++) Pool(Linker.ShotEffectsPool).Add(Add(Make("ShotEffect", null, false), typeof(ParticleSystem), typeof(PooledParticle)));
         });
     }
 
@@ -130,7 +114,7 @@ public class EnemyTests : GameTest
         Engine.Step(2);
         Assert.True(Is<EnemyChasingActivity>(a) && Is<EnemyIdleActivity>(b) && Playing("FightStart"));
         Engine.Run(3.4f);
-        Assert.True(Playing("FightLoop") && Shots(a) == 1 && Pool(Linker.ShotsPool).Count == 1 && Pool(Linker.ShotEffectsPool).Count == 1);
+        Assert.True(Playing("FightLoop") && Shots(a) == 1 && Pool(Linker.ShotsPool).Count == 5 && Pool(Linker.ShotEffectsPool).Count == 4);
         Engine.Run(2f);
         Assert.True(Is<EnemyShootingActivity>(b) && Shots(a) == 2);
         Assert.Equal(100f - Shots(a) - Shots(b), Get<float>(Hero.GetComponent<CharDamageController>(), "_hp"));
@@ -205,7 +189,10 @@ public class EnemyTests : GameTest
         enemy.TakeDamage(70f);
         enemy.TakeDamage(70f);
         Assert.False(anim.enabled || enemy.GetComponent<NavMeshAgent>().enabled || enemy.GetComponent<Rigidbody>().isKinematic || go.layer != 0);
-        Assert.Single(Engine.Objects, g => g.name == "MoneyPrefab(Clone)");
+        int cash = PlayerData.Money;
+        Hero.position = Assert.Single(Engine.Objects, g => g.name == "Money(Clone)").transform.position;
+        Engine.Step(2);
+        Assert.InRange(PlayerData.Money - cash, 50, 99);
         Engine.Run(5.1f);
         Assert.False(enemy);
     }

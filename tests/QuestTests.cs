@@ -27,7 +27,6 @@ public class QuestTests : GameTest
             GameScene.Build();
             Box("Ground", 0, Vector3.down / 2f, new Vector3(400f, 1f, 400f));
             var qm = Find<QuestManager>("QuestManager");
-            qm.QuestStartMarkerPref = Engine.Prefab("QuestMarker", g => { g.AddComponent<QuestMarker>(); g.AddComponent<SphereCollider>().isTrigger = true; });
             for (int i = 0; i < quests; i++)
             {
                 var q = Make("Quest" + i, qm.transform).AddComponent<QuestBase>();
