@@ -44,9 +44,9 @@ public class FallActivity : ActivityBase
 
         if (CnInputManager.GetButtonDown("Web"))
         {
-            // A rope shot is allowed only at the climb layer. GetAimInfo's transform is used
-            // without a null check.
-            if (Rope.GetAimInfo().transform.gameObject.layer != Linker.Params.ClimbLayerIndex)
+            // A rope shot is allowed only at the climb layer; a shot at nothing does nothing.
+            var target = Rope.GetAimInfo().transform;
+            if (!target || target.gameObject.layer != Linker.Params.ClimbLayerIndex)
             {
                 return;
             }

@@ -176,6 +176,8 @@ public class MovementTests : GameTest
         Engine.Step(2);
         Assert.True(Is<FallActivity>() && Triggered("Fall") && Playing("Air"));
         Assert.True(Shown("_fallEffect") && Shown("_webButton") && !Shown("_jumpButton") && Shown("_aim"));
+        Press("WebButton");
+        Assert.True(Is<FallActivity>() && !Line.enabled);
         Engine.Run(1);
         Assert.InRange(Me.eulerAngles.y, 80, 90);
         Until(() => Is<NormalActivity>());
