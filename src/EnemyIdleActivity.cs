@@ -42,9 +42,7 @@ public class EnemyIdleActivity : EnemyActivityBase
             Vector3.up, 0.1f);
         var allNpc = allHits.Where(r => r.transform.CompareTag(Linker.Params.NpcTag)).ToArray();
         if (!allNpc.Any()) return null;
-        // Distance along a cast from inside overlaps may be zero for every hit, so ties keep the
-        // original hit order.
-        var allNpcSort = allNpc.OrderBy(h => h.distance).ToArray();
+        var allNpcSort = allNpc.OrderBy(h => Vector3.Distance(transform.position, h.transform.position)).ToArray();
         return allNpcSort[0].transform;
     }
 }

@@ -142,10 +142,13 @@ public class EnemyTests : GameTest
         Assert.True(Is<EnemyReturnActivity>(a) && Playing("FightEnd") && !Playing("FightLoop"));
         Engine.Run(8f);
         Assert.All(new[] { a, b }, e => Assert.True(Is<EnemyIdleActivity>(e) && Vector3.Distance(e.transform.position, e.DescentPoint) <= 1f));
-        var npc = Add(Box("Npc", Z(29f, -8f), 1f), typeof(Rigidbody), typeof(Animator), typeof(RagdollController), typeof(NpcDamageController));
+        var far = Box("FarNpc", Z(29f, -8f), 1f);
+        far.tag = "Npc";
+        var npc = Add(Box("Npc", Z(30f, -6f), 1f), typeof(Rigidbody), typeof(Animator), typeof(RagdollController), typeof(NpcDamageController));
         npc.tag = "Npc";
         Engine.Run(2.1f);
         Assert.True(a.TargetNpc == npc.transform && Is<EnemyShootingNpcActivity>(a) && !npc.GetComponent<Animator>().enabled);
+        Object.Destroy(far);
         Engine.Run(P.NpcDestroyAfterDeathTime);
         Assert.True(!npc && Is<EnemyIdleActivity>(a));
         group.gameObject.SetActive(false);
