@@ -123,7 +123,7 @@ public class ActivityManager : MonoBehaviour, IShowVideo
 
     private void End()
     {
-        UiManager.Instance.ShowEndPanel(EndType.HeroDeath);
+        UiManager.Instance.ShowEndPanel(QuestManager.Instance.IsQuestActive ? EndType.MissionDeath : EndType.HeroDeath);
     }
 
     private void OnLevelUp()

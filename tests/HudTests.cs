@@ -123,14 +123,15 @@ public class HudTests : GameTest, IShowVideo
         Linker.PlayerDamageCtr.TakeDamage(100f);
         Engine.Run(3.1f);
         Assert.Equal("Wasted You were killed. ReviveButton MenuButton", shown());
-        Ui.ShowEndPanel(EndType.MissionDeath);
-        Assert.Equal("Mission over You died during the mission. ReviveButton RestartButton MenuButton", shown());
         Ui.ShowEndPanel(EndType.MissionFailed);
         Assert.Equal("Mission failed The mission has failed. RestartButton ResumeButton MenuButton", shown());
         Click("EndPanel", "MenuButton");
         Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Load("Game");
-        Ui.ShowEndPanel(EndType.HeroDeath);
+        QuestManager.Instance.OnQuestStart();
+        Linker.PlayerDamageCtr.TakeDamage(100f);
+        Engine.Run(3.1f);
+        Assert.Equal("Mission over You died during the mission. ReviveButton RestartButton MenuButton", shown());
         Click("EndPanel", "ReviveButton");
         Assert.Equal(3, Engine.Log.Count(l => l == "Scene loaded: Game"));
     }
