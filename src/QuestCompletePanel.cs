@@ -157,8 +157,8 @@ public class QuestCompletePanel : PopupPanel, IShowVideo
 		}
 
 		_resultPanel.SetActive(false);
-		QuestManager.Instance.OnQuestEnded(true);
-
 		base.Hide();
+
+		QuestManager.Instance.OnQuestEnded(true);
 	}
 }

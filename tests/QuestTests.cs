@@ -110,6 +110,7 @@ public class QuestTests : GameTest
         Assert.True(Find("RatePanel").activeSelf);
         Assert.Equal(2, QuestManager.QuestNumber);
         Assert.Contains("Interstitial shown", Events());
+        Find<RatePanel>("RatePanel").Later();
         Engine.Run(10f);
         Assert.True(Shown("_textWindow") && Find("QuestMarker(Clone)"));
     }
@@ -136,7 +137,7 @@ public class QuestTests : GameTest
         Engine.Run(2f);
         var complete = Ui<QuestCompletePanel>("_completePanel");
         complete.ShowResultPanel(false); complete.Hide(); complete.Hide();
-        Assert.Equal(rate, Find("RatePanel").activeSelf);
+        Assert.Equal(rate, Find("RatePanel").activeSelf && Time.timeScale == 0f);
     }
 
     [Fact]
