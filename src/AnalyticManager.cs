@@ -242,10 +242,11 @@ public class AnalyticManager : MonoBehaviour
 
     /// <summary>
     /// Session and fly time are sent when the object is disabled, normally at app shutdown since it
-    /// is kept across scenes. A destroyed duplicate also reaches this with an unset start time.
+    /// is kept across scenes. Only the kept instance reports; a destroyed duplicate does not.
     /// </summary>
     private void OnDisable()
     {
+        if (Instance != this) return;
         TimeSpan timeSpent = DateTime.Now - _startTime;
         ReportSessionTime((float)timeSpent.TotalSeconds);
         ReportFlyTime(_flyTimeSec);

@@ -76,6 +76,7 @@ public class MenuTests : GameTest
         foreach (var c in kept) Assert.Single(Engine.Objects, g => g.name == c.name);
         Assert.True(Reported("UnityAds failed to init {Reason: Already inited}"));
         Assert.Single(AppMetrica.Instance.Events, e => e.Name == "First scene loaded");
+        Assert.DoesNotContain(Events(), e => e.EndsWith("session time"));
         Assert.True(MenuManager.Instance.MenuPanel.activeSelf);
         Assert.True(Find<AudioSource>("Music").isPlaying);
     }
