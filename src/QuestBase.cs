@@ -147,6 +147,9 @@ public class QuestBase : MonoBehaviour, IShowVideo
     /// <param name="win"> Determines if quest ended successfuly or not </param>
     public virtual IEnumerator End(bool win, GameObject warningObj = null)
     {
+        if (_isTimer)
+            Timer.StopTimer(true);
+
         if (!win)
         {
             // On failure the currently running action is ended first, so a cutscene restores the

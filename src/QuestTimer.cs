@@ -83,7 +83,7 @@ public class QuestTimer : MonoBehaviour
         StopTimer(false);
     }
 
-    void StopTimer(bool win)
+    public void StopTimer(bool win)
     {
         UiManager.Instance.HideTimer();
 
@@ -93,7 +93,7 @@ public class QuestTimer : MonoBehaviour
         // A win only hides the timer; a loss ends both the quest and the end action.
         if(!win)
         {
-            StartCoroutine(Quest.End(false));
+            Quest.StartCoroutine(Quest.End(false));
             _endAction.End(false);
         }
     }

@@ -184,8 +184,6 @@ public class QuestTests : GameTest
         Enter();
         Go(0);
         Assert.True(Shown("_timerPanel"));
-        Go(1, 2);
-        Assert.False(Shown("_timerPanel"));
 
         var warning = Ui<QuestBorderWarning>("_questBorderWarning");
         Hero.position = At + new Vector3(25f, 0f, 0f);
@@ -199,10 +197,17 @@ public class QuestTests : GameTest
         Assert.Equal("0.1s", Label(warning, "_timerTextField"));
         Ui<EndPanel>("_endPanel").Hide();
         Engine.Run(0.1f);
-        Assert.True(Shown("_endPanel"));
+        Assert.True(Shown("_endPanel") && !Shown("_timerPanel"));
         Engine.Run(2.1f);
         Assert.False(warning.gameObject.activeSelf || Find("Border").activeSelf);
         Assert.Equal(1, QuestManager.QuestNumber);
+        Engine.Run(60f);
+        Assert.False(Find("Stage9").activeSelf);
+
+        Ui<EndPanel>("_endPanel").Hide();
+        Enter();
+        Go(0, 1, 2);
+        Assert.False(Shown("_timerPanel"));
     }
 
     [Fact]
