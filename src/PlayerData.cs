@@ -255,15 +255,15 @@ public static class PlayerData
         }
     }
     /// <summary>
-    /// Start with 1000. Add 1000 per level while rewardLevel is below 5, otherwise 100 per level.
-    /// For example, 3 gives 4000 and 6 gives 1600.
+    /// Start with 1000. Add 1000 for each of the first five levels, then 100 per level.
+    /// For example, 3 gives 4000 and 6 gives 6100.
     /// </summary>
     public static int GetRewardMoneyAmount(int rewardLevel)
     {
         int result = 1000;
         for (int j = 0; j < rewardLevel; j++)
         {
-            result += rewardLevel < 5 ? 1000 : 100;
+            result += j < 5 ? 1000 : 100;
         }
         return result;
     }

@@ -140,11 +140,11 @@ public class HudTests : GameTest, IShowVideo
     public void AdOffersGrantRewardsAndTimerShowsInterstitials()
     {
         Game();
-        PlayerData.RewardLevel = 3; PlayerData.AmmoCount = 2; PlayerData.Money = 100;
+        PlayerData.RewardLevel = 4; PlayerData.AmmoCount = 2; PlayerData.Money = 100;
         var panel = MenuScene.RewardPanel("Offer", Find("Canvas").transform);
         var types = new[] { RewardPanelTypes.Armor, RewardPanelTypes.Ammo, RewardPanelTypes.AddMoney, RewardPanelTypes.NotEnoughtMoney };
         Assert.Equal(new[] { "Bonus: Watch a video to start with full armor.", "Out of ammo: Watch a video to get 10 flares.",
-            "More money: Watch a video and get $4000 now, and $5000 next time.", "Not enough money: Not enough money. Watch a video and get $4000 now, and $5000 next time." },
+            "More money: Watch a video and get $5000 now, and $6000 next time.", "Not enough money: Not enough money. Watch a video and get $5000 now, and $6000 next time." },
             types.Select(t => { panel.ShowPanel(t, this); return panel.PanelTitle.text + ": " + panel.PanelText.text; }));
         Click("Offer", "WatchButton");
         Assert.True(panel.NoInternetPanel.activeSelf);
@@ -160,7 +160,7 @@ public class HudTests : GameTest, IShowVideo
             panel.ShowPanel(type, this);
             Click("Offer", "WatchButton");
         }
-        Assert.Equal("False 100 True 1 12 4100 4 4", S(panel.gameObject.activeSelf, PlayerData.CurrentArmor, PlayerData.ShowArmorBonus, Fill("UiManager", "armorSlider"),
+        Assert.Equal("False 100 True 1 12 5100 5 4", S(panel.gameObject.activeSelf, PlayerData.CurrentArmor, PlayerData.ShowArmorBonus, Fill("UiManager", "armorSlider"),
             PlayerData.AmmoCount, PlayerData.Money, PlayerData.RewardLevel, _closed));
         AdsManager.Instance.IngameAdsDelay = 30f;
         Make("AdsTimer").AddComponent<AdsTimer>();
