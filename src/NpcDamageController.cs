@@ -45,11 +45,9 @@ public class NpcDamageController : DamageController
         // Setting y after normalising gives a fixed upward part, so the ragdoll is always thrown
         // up as well as away.
         explosionDirection.y = 0.5f;
-        // The divisor uses the distance from a unit direction to the world position, so force
-        // shrinks as the NPC is further from the world origin; e.g. at 9 units from origin, about
-        // ExplosionForce / 10.
+        // The force shrinks with the NPC's distance from the hit origin.
         var explosionResult = explosionDirection * Linker.Params.ExplosionForce /
-                              (1 + Vector3.Distance(explosionDirection, transform.position));
+                              (1 + Vector3.Distance(hitOrigin, transform.position));
         Ragdoll.AddForceToRagdoll(explosionResult);
     }
 
@@ -61,7 +59,7 @@ public class NpcDamageController : DamageController
         var explosionDirection = (transform.position - hitOrigin).normalized;
         explosionDirection.y = 0.5f;
         var explosionResult = explosionDirection * Linker.Params.ExplosionForce /
-                              (1 + Vector3.Distance(explosionDirection, transform.position));
+                              (1 + Vector3.Distance(hitOrigin, transform.position));
         Ragdoll.AddForceToRagdoll(explosionResult);
         // Only citizens add status; other NPCs just fall.
         if (!_isCitizen)

@@ -73,9 +73,9 @@ public class TrafficDamageController : DamageController
         // A fixed upward part after normalising always lifts the car.
         explosionVector.y = 0.5f;
         // The extra factor 50 makes the throw much stronger than for NPCs; the same
-        // origin-distance divisor applies.
+        // hit-distance divisor applies.
         var explosionResult = 50 * explosionVector * Linker.Params.ExplosionForce /
-                              (1 + Vector3.Distance(explosionVector, transform.position));
+                              (1 + Vector3.Distance(hitOrigin, transform.position));
         Rig.AddForce(explosionResult, ForceMode.Acceleration);
         Rig.AddRelativeTorque(explosionResult, ForceMode.Acceleration);
         Instantiate(Linker.Params.CarExplosionPrefab, transform.position + Vector3.up, Quaternion.identity);

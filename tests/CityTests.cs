@@ -95,7 +95,7 @@ public class CityTests : GameTest
         Boom(at);
         Engine.Step(2);
         Assert.False(dead.GetComponent<Animator>().enabled || dead.GetComponent<Collider>().enabled);
-        Assert.True(dead.transform.Find("Hips").GetComponent<Rigidbody>().velocity.y > 0f);
+        Assert.InRange(dead.transform.Find("Hips").GetComponent<Rigidbody>().velocity.y, 20f, 25f);
         Assert.Equal(-5, PlayerData.Status);
         Assert.Equal(10f, Find<SphereCollider>("Panic").radius);
         Assert.Equal(at, Find("MoneyHeap(Clone)").transform.position);
@@ -191,7 +191,7 @@ public class CityTests : GameTest
         Engine.Step(2);
         Assert.DoesNotContain(wreck.GetComponentsInChildren<Transform>(), t => t.name == "Wheel");
         Assert.Equal("Burned", wreck.GetComponentInChildren<MeshRenderer>().materials.Single().name);
-        Assert.True(wreck.GetComponent<Rigidbody>().velocity.y > 0f);
+        Assert.InRange(wreck.GetComponent<Rigidbody>().velocity.y, 20f, 25f);
         Assert.False(wreck.GetComponent<CarAIControl>().enabled || wreck.GetComponent<CarController>().enabled);
         Assert.True(cars[1].GetComponent<Rigidbody>().velocity.z < -100f);
         Assert.True(wreck.layer == 0 && cars[1].layer == 0);

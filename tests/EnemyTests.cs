@@ -144,10 +144,11 @@ public class EnemyTests : GameTest
         Assert.All(new[] { a, b }, e => Assert.True(Is<EnemyIdleActivity>(e) && Vector3.Distance(e.transform.position, e.DescentPoint) <= 1f));
         var far = Box("FarNpc", Z(29f, -8f), 1f);
         far.tag = "Npc";
-        var npc = Add(Box("Npc", Z(30f, -6f), 1f), typeof(Rigidbody), typeof(Animator), typeof(RagdollController), typeof(NpcDamageController));
-        npc.tag = "Npc";
+        var npc = Box("Npc", Z(30f, -6f), 1f);
+        var hips = Box("Hips", Z(30f, -6f, 1f), 0.5f, false, npc.transform).AddComponent<Rigidbody>();
+        Add(npc, typeof(Rigidbody), typeof(Animator), typeof(RagdollController), typeof(NpcDamageController)).tag = "Npc";
         Engine.Run(2.1f);
-        Assert.True(a.TargetNpc == npc.transform && Is<EnemyShootingNpcActivity>(a) && !npc.GetComponent<Animator>().enabled);
+        Assert.True(a.TargetNpc == npc.transform && Is<EnemyShootingNpcActivity>(a) && !npc.GetComponent<Animator>().enabled && hips.velocity.x < -10f);
         Object.Destroy(far);
         Engine.Run(P.NpcDestroyAfterDeathTime);
         Assert.True(!npc && Is<EnemyIdleActivity>(a));
