@@ -100,6 +100,8 @@ public class TrafficDamageController : DamageController
         base.OnPulled(pullForce);
         Rig.AddForce(pullForce * 400, ForceMode.VelocityChange);
         Rig.AddRelativeTorque(pullForce * 250, ForceMode.VelocityChange);
+        CarAi.enabled = false;
+        CarCtr.enabled = false;
     }
 
     public override void Die()

@@ -192,7 +192,7 @@ public class CityTests : GameTest
         Assert.DoesNotContain(wreck.GetComponentsInChildren<Transform>(), t => t.name == "Wheel");
         Assert.Equal("Burned", wreck.GetComponentInChildren<MeshRenderer>().materials.Single().name);
         Assert.InRange(wreck.GetComponent<Rigidbody>().velocity.y, 20f, 25f);
-        Assert.False(wreck.GetComponent<CarAIControl>().enabled || wreck.GetComponent<CarController>().enabled);
+        Assert.DoesNotContain(cars.Take(2), c => c.GetComponent<CarAIControl>().enabled || c.GetComponent<CarController>().enabled);
         Assert.True(cars[1].GetComponent<Rigidbody>().velocity.z < -100f);
         Assert.True(wreck.layer == 0 && cars[1].layer == 0);
         Assert.Equal(-10, PlayerData.Status);
