@@ -49,8 +49,6 @@ public class TrafficNormalActivity : MonoBehaviour
             // Toggling the object restarts every component's OnEnable, including route setup.
             gameObject.SetActive(false);
             gameObject.SetActive(true);
-            // A direct call adds a second tracker after the toggle's own one.
-            OnEnable();
         }
         else if (!_isStopped && objMet)
         {

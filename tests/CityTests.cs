@@ -172,7 +172,7 @@ public class CityTests : GameTest
         Assert.True(Vector3.Distance(stopped, car.position) < 0.01f);
         Walk(0f);
         Engine.Run(1f);
-        Assert.True(Vector3.Distance(stopped, car.position) > 3f);
+        Assert.True(Vector3.Distance(stopped, car.position) > 3f && car.GetComponents<WaypointTracker>().Length == 1);
         Engine.Run(6f);
         Assert.Equal(4, All<TrafficEntity>().Length);
     }
