@@ -210,6 +210,7 @@ public class CaveMenu : MonoBehaviour, IShowVideo
     public void ShowCave()
     {
         _shopPanel.SetActive(false);
+        HideShopItemUI();
 
         // The cave panel is not reopened here; ResetCamPosition closes it and shows the main panel
         // and the place markers.

@@ -122,6 +122,8 @@ public class CaveTests : GameTest
         Assert.Equal(new[] { false, false, false }, BuyPriceEquip());
         Click("ShopPanel/SkinsButton");
         Assert.Equal("Skin", AppMetrica.Instance.Events.Last().Parameters["Type"]);
+        Swipe(-40f);
+        Engine.Step(150);
 
         Click("ShopPanel/BackButton");
         Assert.DoesNotContain(Engine.Objects, g => g.GetComponent<ShopSceneObject>() || g.GetComponent<Tile>());
@@ -130,6 +132,9 @@ public class CaveTests : GameTest
         Assert.True(Find("MainPanel").activeSelf);
         Engine.Step(100);
         Assert.Equal(Find("StartCamPosition").transform.position, Find("Main Camera").transform.position);
+        SelectPlace("Shop");
+        Engine.Step(100);
+        Assert.Equal(new[] { false, false, false }, BuyPriceEquip());
     }
 
     [Fact]
