@@ -83,7 +83,7 @@ public class CityTests : GameTest
         Boom(at);
         Engine.Step(2);
         Assert.False(dead.GetComponent<Animator>().enabled || dead.GetComponent<Collider>().enabled);
-        Assert.True(dead.transform.Find("Hips").GetComponent<Rigidbody>().velocity.y > 0f);
+        Assert.InRange(dead.transform.Find("Hips").GetComponent<Rigidbody>().velocity.y, 20f, 25f);
         Assert.Equal(-5, PlayerData.Status);
         Assert.Equal(10f, Find<SphereCollider>("Panic").radius);
         Assert.Equal(at, Find("MoneyHeap(Clone)").transform.position);
@@ -145,7 +145,7 @@ public class CityTests : GameTest
         Assert.True(Vector3.Distance(stopped, car.position) < 0.01f);
         Walk(0f);
         Engine.Run(1f);
-        Assert.True(Vector3.Distance(stopped, car.position) > 3f);
+        Assert.True(Vector3.Distance(stopped, car.position) > 3f && car.GetComponents<WaypointTracker>().Length == 1);
         Engine.Run(6f);
         Assert.Equal(4, All<TrafficEntity>().Length);
     }
@@ -164,8 +164,8 @@ public class CityTests : GameTest
         Engine.Step(2);
         Assert.DoesNotContain(wreck.GetComponentsInChildren<Transform>(), t => t.name == "Wheel");
         Assert.Equal("Burned", wreck.GetComponentInChildren<MeshRenderer>().materials.Single().name);
-        Assert.True(wreck.GetComponent<Rigidbody>().velocity.y > 0f);
-        Assert.False(wreck.GetComponent<CarAIControl>().enabled || wreck.GetComponent<CarController>().enabled);
+        Assert.InRange(wreck.GetComponent<Rigidbody>().velocity.y, 20f, 25f);
+        Assert.DoesNotContain(cars.Take(2), c => c.GetComponent<CarAIControl>().enabled || c.GetComponent<CarController>().enabled);
         Assert.True(cars[1].GetComponent<Rigidbody>().velocity.z < -100f);
         Assert.True(wreck.layer == 0 && cars[1].layer == 0);
         Assert.Equal(-10, PlayerData.Status);
