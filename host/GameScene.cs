@@ -77,6 +77,7 @@ public static class GameScene
         hips.AddComponent<Rigidbody>();
         hips.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.3f);
         var move = hero.AddComponent<MovementController>();
+        Set(move, "_fallSpeed", 0.1f);
         Set(move, "_jumpAttackCollider", Trigger("JumpAttackCollider", hero.transform, "PlayerAttack", false));
         hero.AddComponent<CharAnimController>();
         hero.AddComponent<CharDamageController>();

@@ -178,6 +178,7 @@ public class MovementTests : GameTest
         Assert.True(Shown("_fallEffect") && Shown("_webButton") && !Shown("_jumpButton") && Shown("_aim"));
         Engine.Run(1);
         Assert.InRange(Me.eulerAngles.y, 80, 90);
+        Assert.True(Body.velocity.x > 3);
         Until(() => Is<NormalActivity>());
         Assert.True(Triggered("FallLanding") && Playing("Landing") && !Playing("Air") && !Shown("_fallEffect"));
     }
