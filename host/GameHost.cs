@@ -13,6 +13,8 @@ public static class GameHost
     public static void Setup(string dataPath)
     {
         Engine.Reset(dataPath);
+        // The project's physics setting: queries pass through triggers (such as the hero's wide player detector).
+        Physics.queriesHitTriggers = false;
         CnInputManager.ResetAll();
         AppMetrica.Reset();
         AndroidAppodealClient.Reset();

@@ -93,6 +93,8 @@ public static class GameScene
         var sphere = detector.AddComponent<SphereCollider>();
         sphere.isTrigger = true;
         sphere.center = new Vector3(0f, 1f, 0f);
+        // A few metres round the hero, so pickups show their children before he touches them.
+        sphere.radius = 5f;
 
         var climb = Make("ClimbDetector", hero.transform);
         climb.transform.localPosition = new Vector3(0f, 1f, 0f);

@@ -247,7 +247,6 @@ public class CityTests : GameTest
         Engine.LoadScene("Menu");
         Engine.Step(2);
         Game(() => { Pickup<Money>(10f); Pickup<Aid>(-10f); Pickup<HiddenObject>(30f).Index = 3; });
-        Find<SphereCollider>("PlayerDetector").radius = 5f;
         var look = Find("Look");
         Walk(0f, 5f);
         Assert.True(look.activeSelf);

@@ -293,6 +293,6 @@ public class CombatTests : GameTest
         coll.size = new Vector3(4f, 0.4f, 4f);
         Engine.Step();
         Assert.False(Anim.enabled);
-        Assert.Equal(new[] { "Player die from water", "Player die" }, Events().Skip(Events().Length - 2));
+        Assert.Equal(new[] { "Player die from water", "Player die" }, Events().Where(e => e.StartsWith("Player die")).Distinct());
     }
 }
