@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Xml.Linq;
 using CnControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -100,6 +101,12 @@ public static class GameScene
         climb.transform.localPosition = new Vector3(0f, 1f, 0f);
         var mesh = Make("Body", hero.transform).AddComponent<SkinnedMeshRenderer>();
         mesh.bounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(0.6f, 2f, 0.4f));
+        // The suit: a default material, replaced at start by the one of the skin equipped in the shop.
+        mesh.material = new Material((Shader)null) { name = "Default" };
+        var wearer = mesh.gameObject.AddComponent<SkinWearer>();
+        Set(wearer, "_mesh", mesh);
+        Set(wearer, "_skinMats", XDocument.Parse(Resources.Load<TextAsset>("Shop_items_data").text).Descendants("Name")
+            .Select(n => new SkinMaterial { SkinName = n.Value, Mat = new Material((Shader)null) { name = n.Value } }).ToArray());
         Set(climb.AddComponent<ClimbDetector>(), "_mesh", mesh);
 
         var manager = hero.AddComponent<ActivityManager>();

@@ -227,14 +227,8 @@ public class CaveTests : GameTest
         GameHost.Setup(DataPath);
         ResetShopCaches();
         Engine.LoadScene("Game");
-        var body = Find("Hero").transform.Find("Body").GetComponent<SkinnedMeshRenderer>();
-        body.material = new Material((Shader)null) { name = "Default" };
-        var wearer = body.gameObject.AddComponent<SkinWearer>();
-        Set(wearer, "_mesh", body);
-        Set(wearer, "_skinMats", new[] { "Classic", "Stealth", "Arctic", "Gold", "Lava" }
-            .Select(n => new SkinMaterial { SkinName = n, Mat = new Material((Shader)null) { name = n } }).ToArray());
         Engine.Step(1);
-        Assert.Equal("Stealth", body.materials[0].name);
+        Assert.Equal("Stealth", Find("Hero").transform.Find("Body").GetComponent<SkinnedMeshRenderer>().materials[0].name);
 
         OpenShop();
         Assert.Equal(3f, ShopCamX);
