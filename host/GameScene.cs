@@ -192,6 +192,7 @@ public static class GameScene
         Set(complete, "_videoAdPanel", increase);
         Fill(complete);
         Get<GameObject>(complete, "_resultPanel").SetActive(false);
+        MenuScene.Button("CloseButton", Get<GameObject>(complete, "_resultPanel").transform, complete.Hide);
         var end = Popup<EndPanel>("EndPanel", "End", canvas.transform);
         var holder = Get<EndPanelButtonHolder>(end, "_buttonHolder");
         Set(holder, "_reviveBtn", MenuScene.Button("ReviveButton", holder.transform, end.Revive).gameObject);

@@ -105,7 +105,7 @@ public class QuestTests : GameTest
         Assert.Equal("$300", Label(complete, "_resultMoneyTextField"));
         Assert.Equal("$36363936", Ui<Text>("_moneyTextField").text);
 
-        complete.Hide();
+        EventSystem.Click(Find("resultPanel").transform.Find("CloseButton").gameObject);
         Assert.Equal(new[] { true, false }, started);
         Assert.True(Find("RatePanel").activeSelf);
         Assert.Equal(2, QuestManager.QuestNumber);
