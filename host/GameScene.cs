@@ -178,6 +178,7 @@ public static class GameScene
         MenuScene.Button("NoButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.No);
         var settings = Popup<PopupPanel>("SettingsPanel", "Settings", canvas.transform);
         MenuScene.SettingsPanel(settings.gameObject);
+        MenuScene.Button("CloseButton", settings.transform, settings.Hide);
         var map = Popup<MapPanel>("MapPanel", "Map", canvas.transform);
         MenuScene.Button("CloseButton", map.transform, map.Hide);
         Set(ui, "_popupPanels", new PopupPanel[] { pause, map, rate, settings });

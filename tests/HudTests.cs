@@ -85,6 +85,8 @@ public class HudTests : GameTest, IShowVideo
         Click("GamePanel", "PauseButton");
         Click("PausePanel", "SettingsButton");
         Assert.Equal("False 0 False False False True", S(state(), On("SettingsPanel")));
+        Click("SettingsPanel", "CloseButton");
+        Assert.Equal("False 1 False False True False", S(state(), On("SettingsPanel")));
         QuestManager.Instance.OnQuestStart();
         Click("GamePanel", "PauseButton");
         Click("PausePanel", "RestartButton");
