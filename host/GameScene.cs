@@ -176,6 +176,7 @@ public static class GameScene
         Set(rate, "_rateButton", MenuScene.Button("RateButton", rate.transform, rate.Rate).gameObject);
         MenuScene.Button("LaterButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.Later);
         MenuScene.Button("NoButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.No);
+        MenuScene.Button("CloseButton", Get<GameObject>(rate, "_dummyPanel").transform, rate.Hide);
         var settings = Popup<PopupPanel>("SettingsPanel", "Settings", canvas.transform);
         MenuScene.SettingsPanel(settings.gameObject);
         MenuScene.Button("CloseButton", settings.transform, settings.Hide);

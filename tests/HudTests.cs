@@ -104,6 +104,8 @@ public class HudTests : GameTest, IShowVideo
         Click("RatePanel", "Star3");
         Click("RatePanel", "RateButton");
         Assert.Equal("***-- Stars 3 True True", S(stars(), Param("Rate", "Rate type"), PlayerData.AppRated, On("dummyPanel")));
+        Click("dummyPanel", "CloseButton");
+        Assert.Equal("False 1", S(On("RatePanel"), Time.timeScale));
         PlayerData.AppRated = false;
         Ui.ShowPopupPanel("Rate");
         Click("buttonsSet", "LaterButton");
