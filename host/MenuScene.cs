@@ -107,6 +107,8 @@ public static class MenuScene
             var source = Make(name.ToString(), manager.transform).AddComponent<SoundBase>();
             Set(source, "SoundName", name);
             source.GetComponent<AudioSource>().clip = AudioClip.Create(name.ToString(), 1f);
+            // The fight loop plays on until the fight ends, as the music does.
+            source.GetComponent<AudioSource>().loop = name == global::SoundManager.SoundName.FightLoop;
         }
         return manager;
     }

@@ -52,7 +52,7 @@ public class EnemyTests : GameTest
         Engine.LoadScene("Game");
         Engine.Build(() =>
         {
-            MenuScene.SoundManager().transform.Find("FightLoop").GetComponent<AudioSource>().loop = true;
+            MenuScene.SoundManager();
             Box("Ground", Vector3.down * 200f, 400f);
             var shot = Make("Shot", null, false);
             shot.AddComponent<Rigidbody>().isKinematic = shot.AddComponent<SphereCollider>().isTrigger = true;

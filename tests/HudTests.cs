@@ -259,6 +259,7 @@ public class HudTests : GameTest, IShowVideo
         Engine.Run(0.1f);
         sounds.PlayFightMusic(true);
         Engine.Run(1f);
+        Assert.True(Audio("FightLoop").isPlaying);
         sounds.PlayFightMusic(false);
         Engine.Run(3f);
         Assert.Equal("2 1 1", S(Audio("FightStart").PlayCount, Audio("FightLoop").PlayCount, Audio("FightEnd").PlayCount));
