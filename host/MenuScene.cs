@@ -48,6 +48,7 @@ public static class MenuScene
         var go = MakeUi(name, parent, active);
         go.AddComponent<Image>();
         var button = go.AddComponent<Button>();
+        go.AddComponent<PlaySoundOnClick>();
         button.onClick.AddListener(() => onClick());
         return button;
     }
@@ -58,6 +59,7 @@ public static class MenuScene
         var go = MakeUi(name, parent);
         go.AddComponent<Image>();
         go.AddComponent<SimpleButton>().ButtonName = buttonName;
+        go.AddComponent<PlaySoundOnClick>();
         return go;
     }
 

@@ -251,8 +251,7 @@ public class HudTests : GameTest, IShowVideo
         var npc = Make("Npc").AddComponent<AudioSource>();
         Set(npc.gameObject.AddComponent<SoundPlayer3D>(), "_clips", new[] { new NamedClip { Clip = AudioClip.Create("Scream", 1f), SoundName = Sound.PanicScream } });
         npc.GetComponent<SoundPlayer3D>().PlaySound(Sound.PanicScream);
-        EventSystem.PointerDown(Make("Button").AddComponent<PlaySoundOnClick>().gameObject);
-        Assert.Equal("False Scream True True", S(Audio("JetEngine").isPlaying, npc.clip.name, npc.isPlaying, Audio("Click").isPlaying));
+        Assert.Equal("False Scream True False", S(Audio("JetEngine").isPlaying, npc.clip.name, npc.isPlaying, Audio("Click").isPlaying));
         sounds.PlayFightMusic(true);
         Engine.Run(3f);
         Assert.Equal(0, Audio("FightLoop").PlayCount);
@@ -264,6 +263,7 @@ public class HudTests : GameTest, IShowVideo
         Engine.Run(3f);
         Assert.Equal("2 1 1", S(Audio("FightStart").PlayCount, Audio("FightLoop").PlayCount, Audio("FightEnd").PlayCount));
         Click("MenuPanel", "SettingsButton");
+        Assert.True(Audio("Click").isPlaying);
         var settings = Find<SettingsPanel>("SettingsPanel");
         settings.MusicSlider.value = 0.3f;
         settings.SoundSlider.value = 0f;
