@@ -58,6 +58,7 @@ public static class GameScene
         var quests = Make("QuestManager").AddComponent<QuestManager>();
         Fill(quests);
         Fill(Make("Mayor").AddComponent<Mayor>());
+        Make("AdsTimer").AddComponent<AdsTimer>();
         Minimap();
     }
 

@@ -142,7 +142,16 @@ public class HudTests : GameTest, IShowVideo
     [Fact]
     public void AdOffersGrantRewardsAndTimerShowsInterstitials()
     {
-        Game();
+        Load("Menu");
+        AdsManager.Instance.IngameAdsDelay = 30f;
+        Load("Game");
+        AndroidAppodealClient.LoadForTest(1);
+        Engine.Run(29.9f);
+        Assert.Empty(AndroidAppodealClient.Shown);
+        Engine.Run(0.2f);
+        Assert.Single(AndroidAppodealClient.Shown);
+        Engine.Run(30f);
+        Assert.Equal(2, Events().Count(e => e == "Interstitial not ready"));
         PlayerData.RewardLevel = 3; PlayerData.AmmoCount = 2; PlayerData.Money = 100;
         var panel = MenuScene.RewardPanel("Offer", Find("Canvas").transform);
         var types = new[] { RewardPanelTypes.Armor, RewardPanelTypes.Ammo, RewardPanelTypes.AddMoney, RewardPanelTypes.NotEnoughtMoney };
@@ -165,15 +174,6 @@ public class HudTests : GameTest, IShowVideo
         }
         Assert.Equal("False 100 True 1 12 4100 4 4", S(panel.gameObject.activeSelf, PlayerData.CurrentArmor, PlayerData.ShowArmorBonus, Fill("UiManager", "armorSlider"),
             PlayerData.AmmoCount, PlayerData.Money, PlayerData.RewardLevel, _closed));
-        AdsManager.Instance.IngameAdsDelay = 30f;
-        Make("AdsTimer").AddComponent<AdsTimer>();
-        AndroidAppodealClient.LoadForTest(1);
-        Engine.Run(29.9f);
-        Assert.Empty(AndroidAppodealClient.Shown);
-        Engine.Run(0.2f);
-        Assert.Single(AndroidAppodealClient.Shown);
-        Engine.Run(30f);
-        Assert.Equal(2, Events().Count(e => e == "Interstitial not ready"));
     }
 
     [Fact]
