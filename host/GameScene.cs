@@ -59,6 +59,12 @@ public static class GameScene
         Fill(quests);
         Fill(Make("Mayor").AddComponent<Mayor>());
         Make("AdsTimer").AddComponent<AdsTimer>();
+        // One fixed camera above the start, on keypad 1; keypad 0 goes back to the game camera.
+        var fixedCam = Make("FixedCamera1");
+        fixedCam.transform.position = new Vector3(0f, 10f, -15f);
+        fixedCam.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
+        fixedCam.AddComponent<Camera>();
+        Make("CinematicManager").AddComponent<CinematicManager>().CamButtons = new[] { new CameraButton { Cam = fixedCam, Key = KeyCode.Keypad1 } };
         Minimap();
     }
 

@@ -285,8 +285,7 @@ public class HudTests : GameTest, IShowVideo
     public void CameraKeysSwitchHudAndCameras()
     {
         Game();
-        var cam = Make("Cam1");
-        Engine.Build(() => Make("Cinematic").AddComponent<CinematicManager>().CamButtons = new[] { new CameraButton { Cam = cam, Key = KeyCode.Keypad1 } });
+        var cam = Find("FixedCamera1");
         System.Func<KeyCode, string> press = k => { Input.PressKey(k); Engine.Step(); Input.ReleaseKey(k); Engine.Step(); return S(On("GamePanel"), On("MainCamera"), cam.activeSelf); };
         Assert.Equal("False True False", press(KeyCode.KeypadMultiply));
         Assert.Equal("True True False", press(KeyCode.KeypadMinus));
