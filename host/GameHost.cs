@@ -13,6 +13,10 @@ public static class GameHost
     public static void Setup(string dataPath)
     {
         Engine.Reset(dataPath);
+        // The project's physics settings: queries pass through triggers (such as the hero's wide player
+        // detector), and the detector's layer passes through water, which kills only the hero's body.
+        Physics.queriesHitTriggers = false;
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Water"));
         CnInputManager.ResetAll();
         AppMetrica.Reset();
         AndroidAppodealClient.Reset();

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Xml.Linq;
 using CnControls;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -64,6 +65,13 @@ public static class GameScene
         mayor.TrafficPrefabs = new[] { Engine.Prefab("Car", GamePrefabs.Car) };
         mayor.MoneyPrefab = Engine.Prefab("Money", GamePrefabs.Money);
         Fill(mayor);
+        Make("AdsTimer").AddComponent<AdsTimer>();
+        // One fixed camera above the start, on keypad 1; keypad 0 goes back to the game camera.
+        var fixedCam = Make("FixedCamera1");
+        fixedCam.transform.position = new Vector3(0f, 10f, -15f);
+        fixedCam.transform.rotation = Quaternion.Euler(30f, 0f, 0f);
+        fixedCam.AddComponent<Camera>();
+        Make("CinematicManager").AddComponent<CinematicManager>().CamButtons = new[] { new CameraButton { Cam = fixedCam, Key = KeyCode.Keypad1 } };
         Minimap();
     }
 
@@ -84,6 +92,7 @@ public static class GameScene
         hips.AddComponent<Rigidbody>();
         hips.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.3f);
         var move = hero.AddComponent<MovementController>();
+        Set(move, "_fallSpeed", 0.1f);
         Set(move, "_jumpAttackCollider", Trigger("JumpAttackCollider", hero.transform, "PlayerAttack", false));
         hero.AddComponent<CharAnimController>();
         hero.AddComponent<CharDamageController>();
@@ -99,11 +108,20 @@ public static class GameScene
         var sphere = detector.AddComponent<SphereCollider>();
         sphere.isTrigger = true;
         sphere.center = new Vector3(0f, 1f, 0f);
+        // A few metres round the hero, so pickups show their children before he touches them.
+        sphere.radius = 5f;
+        detector.layer = LayerMask.NameToLayer("Ignore Raycast");
 
         var climb = Make("ClimbDetector", hero.transform);
         climb.transform.localPosition = new Vector3(0f, 1f, 0f);
         var mesh = Make("Body", hero.transform).AddComponent<SkinnedMeshRenderer>();
         mesh.bounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(0.6f, 2f, 0.4f));
+        // The suit: a default material, replaced at start by the one of the skin equipped in the shop.
+        mesh.material = new Material((Shader)null) { name = "Default" };
+        var wearer = mesh.gameObject.AddComponent<SkinWearer>();
+        Set(wearer, "_mesh", mesh);
+        Set(wearer, "_skinMats", XDocument.Parse(Resources.Load<TextAsset>("Shop_items_data").text).Descendants("Name")
+            .Select(n => new SkinMaterial { SkinName = n.Value, Mat = new Material((Shader)null) { name = n.Value } }).ToArray());
         Set(climb.AddComponent<ClimbDetector>(), "_mesh", mesh);
 
         var manager = hero.AddComponent<ActivityManager>();
@@ -173,8 +191,10 @@ public static class GameScene
         Set(rate, "_rateButton", MenuScene.Button("RateButton", rate.transform, rate.Rate).gameObject);
         MenuScene.Button("LaterButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.Later);
         MenuScene.Button("NoButton", Get<GameObject>(rate, "_buttonsSet").transform, rate.No);
+        MenuScene.Button("CloseButton", Get<GameObject>(rate, "_dummyPanel").transform, rate.Hide);
         var settings = Popup<PopupPanel>("SettingsPanel", "Settings", canvas.transform);
         MenuScene.SettingsPanel(settings.gameObject);
+        MenuScene.Button("CloseButton", settings.transform, settings.Hide);
         var map = Popup<MapPanel>("MapPanel", "Map", canvas.transform);
         MenuScene.Button("CloseButton", map.transform, map.Hide);
         Set(ui, "_popupPanels", new PopupPanel[] { pause, map, rate, settings });
@@ -189,6 +209,7 @@ public static class GameScene
         Set(complete, "_videoAdPanel", increase);
         Fill(complete);
         Get<GameObject>(complete, "_resultPanel").SetActive(false);
+        MenuScene.Button("CloseButton", Get<GameObject>(complete, "_resultPanel").transform, complete.Hide);
         var end = Popup<EndPanel>("EndPanel", "End", canvas.transform);
         var holder = Get<EndPanelButtonHolder>(end, "_buttonHolder");
         Set(holder, "_reviveBtn", MenuScene.Button("ReviveButton", holder.transform, end.Revive).gameObject);

@@ -48,6 +48,7 @@ public static class MenuScene
         var go = MakeUi(name, parent, active);
         go.AddComponent<Image>();
         var button = go.AddComponent<Button>();
+        go.AddComponent<PlaySoundOnClick>();
         button.onClick.AddListener(() => onClick());
         return button;
     }
@@ -58,6 +59,7 @@ public static class MenuScene
         var go = MakeUi(name, parent);
         go.AddComponent<Image>();
         go.AddComponent<SimpleButton>().ButtonName = buttonName;
+        go.AddComponent<PlaySoundOnClick>();
         return go;
     }
 
@@ -107,6 +109,8 @@ public static class MenuScene
             var source = Make(name.ToString(), manager.transform).AddComponent<SoundBase>();
             Set(source, "SoundName", name);
             source.GetComponent<AudioSource>().clip = AudioClip.Create(name.ToString(), 1f);
+            // The fight loop plays on until the fight ends, as the music does.
+            source.GetComponent<AudioSource>().loop = name == global::SoundManager.SoundName.FightLoop;
         }
         return manager;
     }

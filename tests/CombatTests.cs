@@ -284,9 +284,15 @@ public class CombatTests : GameTest
         Play();
         var water = Make("Water");
         water.tag = GameHost.Params.WaterTag;
+        water.layer = LayerMask.NameToLayer("Water");
         var coll = water.AddComponent<BoxCollider>();
         coll.isTrigger = true;
         coll.size = new Vector3(4f, 0.4f, 4f);
+        // Within the player detector's reach, but not touching the hero.
+        water.transform.position = new Vector3(0f, 0f, 4f);
+        Engine.Step(2);
+        Assert.True(Anim.enabled);
+        water.transform.position = Vector3.zero;
         Engine.Step();
         Assert.False(Anim.enabled);
         Assert.Equal(new[] { "Player die from water", "Player die" }, Events().Skip(Events().Length - 2));

@@ -85,6 +85,8 @@ public class HudTests : GameTest, IShowVideo
         Click("GamePanel", "PauseButton");
         Click("PausePanel", "SettingsButton");
         Assert.Equal("False 0 False False False True", S(state(), On("SettingsPanel")));
+        Click("SettingsPanel", "CloseButton");
+        Assert.Equal("False 1 False False True False", S(state(), On("SettingsPanel")));
         QuestManager.Instance.OnQuestStart();
         Click("GamePanel", "PauseButton");
         Click("PausePanel", "RestartButton");
@@ -102,6 +104,8 @@ public class HudTests : GameTest, IShowVideo
         Click("RatePanel", "Star3");
         Click("RatePanel", "RateButton");
         Assert.Equal("***-- Stars 3 True True", S(stars(), Param("Rate", "Rate type"), PlayerData.AppRated, On("dummyPanel")));
+        Click("dummyPanel", "CloseButton");
+        Assert.Equal("False 1", S(On("RatePanel"), Time.timeScale));
         PlayerData.AppRated = false;
         Ui.ShowPopupPanel("Rate");
         Click("buttonsSet", "LaterButton");
@@ -139,7 +143,16 @@ public class HudTests : GameTest, IShowVideo
     [Fact]
     public void AdOffersGrantRewardsAndTimerShowsInterstitials()
     {
-        Game();
+        Load("Menu");
+        AdsManager.Instance.IngameAdsDelay = 30f;
+        Load("Game");
+        AndroidAppodealClient.LoadForTest(1);
+        Engine.Run(29.9f);
+        Assert.Empty(AndroidAppodealClient.Shown);
+        Engine.Run(0.2f);
+        Assert.Single(AndroidAppodealClient.Shown);
+        Engine.Run(30f);
+        Assert.Equal(2, Events().Count(e => e == "Interstitial not ready"));
         PlayerData.RewardLevel = 4; PlayerData.AmmoCount = 2; PlayerData.Money = 100;
         var panel = MenuScene.RewardPanel("Offer", Find("Canvas").transform);
         var types = new[] { RewardPanelTypes.Armor, RewardPanelTypes.Ammo, RewardPanelTypes.AddMoney, RewardPanelTypes.NotEnoughtMoney };
@@ -162,15 +175,6 @@ public class HudTests : GameTest, IShowVideo
         }
         Assert.Equal("False 100 True 1 12 5100 5 4", S(panel.gameObject.activeSelf, PlayerData.CurrentArmor, PlayerData.ShowArmorBonus, Fill("UiManager", "armorSlider"),
             PlayerData.AmmoCount, PlayerData.Money, PlayerData.RewardLevel, _closed));
-        AdsManager.Instance.IngameAdsDelay = 30f;
-        Make("AdsTimer").AddComponent<AdsTimer>();
-        AndroidAppodealClient.LoadForTest(1);
-        Engine.Run(29.9f);
-        Assert.Empty(AndroidAppodealClient.Shown);
-        Engine.Run(0.2f);
-        Assert.Single(AndroidAppodealClient.Shown);
-        Engine.Run(30f);
-        Assert.Equal(2, Events().Count(e => e == "Interstitial not ready"));
     }
 
     [Fact]
@@ -248,18 +252,19 @@ public class HudTests : GameTest, IShowVideo
         var npc = Make("Npc").AddComponent<AudioSource>();
         Set(npc.gameObject.AddComponent<SoundPlayer3D>(), "_clips", new[] { new NamedClip { Clip = AudioClip.Create("Scream", 1f), SoundName = Sound.PanicScream } });
         npc.GetComponent<SoundPlayer3D>().PlaySound(Sound.PanicScream);
-        EventSystem.PointerDown(Make("Button").AddComponent<PlaySoundOnClick>().gameObject);
-        Assert.Equal("False Scream True True", S(Audio("JetEngine").isPlaying, npc.clip.name, npc.isPlaying, Audio("Click").isPlaying));
+        Assert.Equal("False Scream True False", S(Audio("JetEngine").isPlaying, npc.clip.name, npc.isPlaying, Audio("Click").isPlaying));
         sounds.PlayFightMusic(true);
         Engine.Run(3f);
         Assert.Equal(0, Audio("FightLoop").PlayCount);
         Engine.Run(0.1f);
         sounds.PlayFightMusic(true);
         Engine.Run(1f);
+        Assert.True(Audio("FightLoop").isPlaying);
         sounds.PlayFightMusic(false);
         Engine.Run(3f);
         Assert.Equal("2 1 1", S(Audio("FightStart").PlayCount, Audio("FightLoop").PlayCount, Audio("FightEnd").PlayCount));
         Click("MenuPanel", "SettingsButton");
+        Assert.True(Audio("Click").isPlaying);
         var settings = Find<SettingsPanel>("SettingsPanel");
         settings.MusicSlider.value = 0.3f;
         settings.SoundSlider.value = 0f;
@@ -281,8 +286,7 @@ public class HudTests : GameTest, IShowVideo
     public void CameraKeysSwitchHudAndCameras()
     {
         Game();
-        var cam = Make("Cam1");
-        Engine.Build(() => Make("Cinematic").AddComponent<CinematicManager>().CamButtons = new[] { new CameraButton { Cam = cam, Key = KeyCode.Keypad1 } });
+        var cam = Find("FixedCamera1");
         System.Func<KeyCode, string> press = k => { Input.PressKey(k); Engine.Step(); Input.ReleaseKey(k); Engine.Step(); return S(On("GamePanel"), On("MainCamera"), cam.activeSelf); };
         Assert.Equal("False True False", press(KeyCode.KeypadMultiply));
         Assert.Equal("True True False", press(KeyCode.KeypadMinus));

@@ -292,12 +292,20 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
         private static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+        // The layer collision matrix: the pairs of layers (as a mask of the two) that never meet.
+        private static readonly HashSet<int> s_IgnoredLayers = new HashSet<int>();
 
         internal static void Reset()
         {
             gravity = new Vector3(0f, -9.81f, 0f);
             queriesHitTriggers = true;
             s_Touching.Clear();
+            s_IgnoredLayers.Clear();
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) s_IgnoredLayers.Add(1 << layer1 | 1 << layer2); else s_IgnoredLayers.Remove(1 << layer1 | 1 << layer2);
         }
 
         private static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q)
@@ -368,7 +376,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (ra == null && rb == null || ra != null && ra == rb) continue;
+                    if (ra == null && rb == null || ra != null && ra == rb || s_IgnoredLayers.Contains(1 << a.gameObject.layer | 1 << b.gameObject.layer)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!a.Overlap(b, trigger ? 0f : 0.01f, out Vector3 push)) continue;
                     var key = (a, b);
