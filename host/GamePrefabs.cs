@@ -84,12 +84,6 @@ public static class GamePrefabs
         }
     }
 
-    private static GameObject Add(GameObject g, params System.Type[] types)
-    {
-        foreach (var t in types) g.AddComponent(t);
-        return g;
-    }
-
     private static void Sound(GameObject g, SoundManager.SoundName name)
     {
         g.AddComponent<AudioSource>();

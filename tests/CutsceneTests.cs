@@ -57,7 +57,7 @@ public class CutsceneTests : GameTest
     private static T Tracker<T>(string endEvent, string actor, params Vector3[] points) where T : ActorTracker
     {
         var go = Make(actor, null, false);
-        foreach (var t in new[] { typeof(Animator), typeof(NavMeshAgent), typeof(CitizenAnimatorController) }) go.AddComponent(t);
+        Add(go, typeof(Animator), typeof(NavMeshAgent), typeof(CitizenAnimatorController));
         var body = go.AddComponent(typeof(T) == typeof(BomberActorTracker) ? typeof(BomberActor) : typeof(Actor));
         return New<T>(typeof(T).Name, "_pathHolder", Path(points), "ActorObj", body, "EndEventName", endEvent);
     }

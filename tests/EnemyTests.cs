@@ -17,7 +17,6 @@ public class EnemyTests : GameTest
     static int Shots(Component e) => e.GetComponent<Animator>().TriggerLog.Count(t => t == Animator.StringToHash("Shot"));
     static bool AnyEnemy => Object.FindObjectOfType<EnemyManager>();
     static bool Is<T>(Component c) where T : Component => c.GetComponent<T>();
-    static GameObject Add(GameObject go, params System.Type[] types) { foreach (var t in types) go.AddComponent(t); return go; }
 
     static GameObject At(string name, Vector3 at, Transform parent = null)
     {

@@ -158,6 +158,8 @@ namespace UnityEngine.AI
     /// <summary>Walks straight to its destination at its speed and stops within the stopping distance.</summary>
     public class NavMeshAgent : Behaviour
     {
+        // Within this of its stopping point an agent has arrived.
+        private const float k_Arrival = 1e-3f;
         private Vector3 m_Destination;
         private bool m_HasPath;
         public float speed { get; set; } = 3.5f;
@@ -170,8 +172,7 @@ namespace UnityEngine.AI
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public Vector3 velocity { get; set; }
         public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
-        // An agent within the arrival tolerance of its stopping point has arrived.
-        public float remainingDistance { get { float d = m_HasPath ? Vector3.Distance(Flat(transform.position), Flat(m_Destination)) : 0f; return d - stoppingDistance <= 1e-3f ? Mathf.Min(d, stoppingDistance) : d; } }
+        public float remainingDistance { get { float d = m_HasPath ? Vector3.Distance(Flat(transform.position), Flat(m_Destination)) : 0f; return d - stoppingDistance <= k_Arrival ? Mathf.Min(d, stoppingDistance) : d; } }
 
         private static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
 
@@ -191,14 +192,14 @@ namespace UnityEngine.AI
             if (!m_HasPath || isStopped || dt <= 0f) return;
             var to = Flat(m_Destination) - Flat(transform.position);
             float dist = to.magnitude;
-            if (dist - stoppingDistance <= 1e-3f) return;
+            if (dist - stoppingDistance <= k_Arrival) return;
             float step = Mathf.Min(speed * dt, dist - stoppingDistance);
             if (step <= 0f) return;
             var dir = to / dist;
             velocity = dir * speed;
             // A step that ends within the arrival tolerance of the stopping point lands on it.
             var stop = new Vector3(m_Destination.x, transform.position.y, m_Destination.z) - dir * stoppingDistance;
-            if (updatePosition) transform.position = dist - stoppingDistance - step > 1e-3f ? transform.position + dir * step : stop;
+            if (updatePosition) transform.position = dist - stoppingDistance - step > k_Arrival ? transform.position + dir * step : stop;
             if (updateRotation) transform.rotation = Quaternion.LookRotation(dir);
         }
         internal override void OnEngineDisable() { m_HasPath = false; velocity = Vector3.zero; }
