@@ -14,9 +14,12 @@ public static class GameHost
     {
         Engine.Reset(dataPath);
         // The project's physics settings: queries pass through triggers (such as the hero's wide player
-        // detector), and the detector's layer passes through water, which kills only the hero's body.
+        // detector), and the detector's layer passes through water, which kills only the hero's body,
+        // and through itself, where the rifle shots fly.
         Physics.queriesHitTriggers = false;
-        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Ignore Raycast"), LayerMask.NameToLayer("Water"));
+        int ignoreRaycast = LayerMask.NameToLayer("Ignore Raycast");
+        Physics.IgnoreLayerCollision(ignoreRaycast, LayerMask.NameToLayer("Water"));
+        Physics.IgnoreLayerCollision(ignoreRaycast, ignoreRaycast);
         CnInputManager.ResetAll();
         AppMetrica.Reset();
         AndroidAppodealClient.Reset();

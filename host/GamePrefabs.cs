@@ -11,9 +11,10 @@ using static SceneKit;
 /// </summary>
 public static class GamePrefabs
 {
-    /// <summary>A soldier: body, agent (on once landed), animation, ragdoll, damage, sound and a rifle.</summary>
+    /// <summary>A pullable soldier: body, agent (on once landed), animation, ragdoll, damage, sound and a rifle.</summary>
     public static void Enemy(GameObject g)
     {
+        g.layer = LayerMask.NameToLayer("Pull");
         Add(g, typeof(Rigidbody), typeof(Animator), typeof(NpcAnimatorController), typeof(EnemyDescentController), typeof(RagdollController), typeof(NpcDamageController));
         g.AddComponent<CapsuleCollider>().center = Vector3.up;
         g.AddComponent<NavMeshAgent>().enabled = false;
@@ -25,9 +26,11 @@ public static class GamePrefabs
         Set(rifle.AddComponent<Rifle>(), "ShotOriginPoint", rifle.transform);
     }
 
-    /// <summary>A citizen on a kinematic body, with agent, animation, ragdoll hips, scream and damage.</summary>
+    /// <summary>A citizen (pullable, tagged NPC) on a kinematic body, with agent, animation, ragdoll hips, scream and damage.</summary>
     public static void Citizen(GameObject g)
     {
+        g.layer = GameHost.Params.PullLayerIndex;
+        g.tag = GameHost.Params.NpcTag;
         g.AddComponent<Rigidbody>().isKinematic = true;
         g.AddComponent<CapsuleCollider>().center = Vector3.up;
         Add(g, typeof(Animator), typeof(NavMeshAgent), typeof(RagdollController), typeof(CitizenAnimatorController));
@@ -70,7 +73,7 @@ public static class GamePrefabs
         g.AddComponent<SphereCollider>().isTrigger = true;
     }
 
-    /// <summary>The linker's pools: inactive rifle shots and their hit effects.</summary>
+    /// <summary>The linker's pools: inactive rifle shots (on the player detector's layer, which passes through itself) and their hit effects.</summary>
     public static void FillPools(Linker linker, int count = 5)
     {
         var shots = Get<List<GameObject>>(Get<SimplePool>(linker, "_shotsPool"), "_pool");
@@ -78,6 +81,7 @@ public static class GamePrefabs
         for (int i = 0; i < count; i++)
         {
             var shot = Make("RifleShot", null, false);
+            shot.layer = LayerMask.NameToLayer("Ignore Raycast");
             shot.AddComponent<Rigidbody>().isKinematic = shot.AddComponent<SphereCollider>().isTrigger = true;
             shots.Add(Add(shot, typeof(RifleShot)));
             effects.Add(Add(Make("RifleShotEffect", null, false), typeof(ParticleSystem), typeof(PooledParticle)));

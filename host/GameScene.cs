@@ -23,7 +23,7 @@ public static class GameScene
         p.RifleShotPrefab = Engine.Prefab("RifleShot", g => { });
         p.RifleShotEffect = new[] { Engine.Prefab("RifleShotEffect", g => { }) };
         p.FlaregunMissilePrefab = Engine.Prefab("Missile", g =>
-            { g.AddComponent<Rigidbody>().useGravity = false; g.AddComponent<SphereCollider>().radius = 0.1f; g.AddComponent<Missile>(); });
+            { g.tag = p.MissileTag; g.AddComponent<Rigidbody>().useGravity = false; g.AddComponent<SphereCollider>().radius = 0.1f; g.AddComponent<Missile>(); });
         p.FlaregunMuzzleFlashPrefab = Engine.Prefab("MuzzleFlash", g => { });
         p.ExplosionPrefab = Engine.Prefab("Explosion", g => { g.tag = p.ExplosionTag; g.AddComponent<SphereCollider>().isTrigger = true; });
         p.CarExplosionPrefab = Engine.Prefab("CarExplosion", g => { });

@@ -33,7 +33,7 @@ public class CityTests : GameTest
     static void Boom(Vector3 at) { Engine.Build(() => Object.Destroy(Trigger<SphereCollider>(At(Make("Boom"), at.x, at.y + 1f, at.z), "Boom").gameObject, 0.01f)); }
 
     // A district of size 1 at (50, 0, 0), waypoints on a square, clockwise from the back left.
-    static T District<T>(Transform parent, float half, float trigger) where T : DistrictController
+    internal static T District<T>(Transform parent, float half, float trigger) where T : DistrictController
     {
         var d = At(Make("District", parent), 50f, 0f, 0f).AddComponent<T>();
         Set(d, "_relativeSize", 1);

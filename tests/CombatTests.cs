@@ -83,7 +83,9 @@ public class CombatTests : GameTest
     public void FlareGunFiresAtTheCameraRayOncePerDelayAndPutsAway()
     {
         Play();
-        Box("Wall", new Vector3(0f, 2f, 20f), new Vector3(20f, 6f, 1f));
+        var building = Box("Building", new Vector3(0f, 2f, 20f), new Vector3(20f, 6f, 1f)).AddComponent<BuildingDestroy>();
+        building.normalBuilding = Make("Normal", building.transform);
+        building.destroyedBuilding = Make("Ruins", building.transform, false);
         Press("RocketLauncherButton");
         var stick = Find<SimpleJoystick>("Joystick");
         stick.OnPointerDown(new PointerEventData(null));
@@ -109,6 +111,7 @@ public class CombatTests : GameTest
         Assert.Equal("3635", AmmoText);
 
         Engine.Run(2.5f);
+        Assert.True(building.destroyedBuilding.activeSelf && !building.normalBuilding.activeSelf);
         Press("ShotButton");
         Assert.Equal(3635, PlayerData.AmmoCount);
         Engine.Run(0.5f);

@@ -123,7 +123,7 @@ public class EffectsTests : GameTest
     }
 
     [Fact]
-    public void MissileTurnsABuildingIntoItsRuinsAndSetCollidersStopsGravity()
+    public void AnUntaggedBodySparesABuildingAndSetCollidersStopsGravity()
     {
         Engine.LoadScene("Game");
         BuildingDestroy Building(float x) => Build<BuildingDestroy>("Building", b =>
@@ -132,21 +132,16 @@ public class EffectsTests : GameTest
             b.normalBuilding = Make("Normal", b.transform);
             b.destroyedBuilding = Make("Destroyed", b.transform, false);
         }, V(x, 5f, 10f));
-        var hit = Building(0f);
-        var spared = Building(10f);
-        foreach (var (tag, x) in new[] { ("Untagged", 10f), (GameHost.Params.MissileTag, 0f) })
-        {
-            var ball = Make("Ball");
-            ball.tag = tag;
-            ball.transform.position = V(x, 1f, 0f);
-            ball.AddComponent<SphereCollider>().radius = 0.2f;
-            var body = ball.AddComponent<Rigidbody>();
-            body.useGravity = false;
-            body.velocity = V(0f, 0f, 20f);
-        }
+        var spared = Building(0f);
+        var ball = Make("Ball");
+        ball.transform.position = V(0f, 1f, 0f);
+        ball.AddComponent<SphereCollider>().radius = 0.2f;
+        var body = ball.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.velocity = V(0f, 0f, 20f);
         Engine.Run(1f);
-        Assert.True(hit.destroyedBuilding.activeSelf && !hit.normalBuilding.activeSelf && !spared.destroyedBuilding.activeSelf && spared.normalBuilding.activeSelf);
-        var bodies = new[] { hit, spared }.Select(b => b.gameObject.AddComponent<Rigidbody>()).ToArray();
+        Assert.True(!spared.destroyedBuilding.activeSelf && spared.normalBuilding.activeSelf && ball.transform.position.z < 10f);
+        var bodies = new[] { spared, Building(10f) }.Select(b => b.gameObject.AddComponent<Rigidbody>()).ToArray();
         spared.SetColliders();
         Assert.All(bodies, b => Assert.False(b.useGravity));
     }

@@ -114,6 +114,8 @@ public class EnemyTests : GameTest
         Assert.True(Is<EnemyChasingActivity>(a) && Is<EnemyIdleActivity>(b) && Playing("FightStart"));
         Engine.Run(3.4f);
         Assert.True(Playing("FightLoop") && Shots(a) == 1 && Pool(Linker.ShotsPool).Count == 5 && Pool(Linker.ShotEffectsPool).Count == 4);
+        // The shot ended on the hero's body, not at the edge of its wide detector.
+        Assert.True(Vector3.Distance(Hero.position, Engine.Objects.Single(g => g.name == "RifleShotEffect" && g.activeSelf).transform.position) < 2f);
         Engine.Run(2f);
         Assert.True(Is<EnemyShootingActivity>(b) && Shots(a) == 2);
         Assert.Equal(100f - Shots(a) - Shots(b), Get<float>(Hero.GetComponent<CharDamageController>(), "_hp"));
@@ -137,6 +139,9 @@ public class EnemyTests : GameTest
         Object.Destroy(far);
         Engine.Run(P.NpcDestroyAfterDeathTime);
         Assert.True(!npc && Is<EnemyIdleActivity>(a));
+        Engine.Build(() => CityTests.District<DistrictController>(null, 1f, 0.5f).transform.position = Z(30f, -6f));
+        Engine.Run(P.EnemyTargetUpdateDelay);
+        Assert.True(a.TargetNpc && a.TargetNpc.GetComponent<CitizenEntity>());
         group.gameObject.SetActive(false);
         Engine.Step(1);
         Assert.False(group.enabled || Linker.CurrentFightGroup || a || b);
@@ -156,7 +161,10 @@ public class EnemyTests : GameTest
         UnityEngine.EventSystems.EventSystem.PointerDown(Find("HitButton"));
         Engine.Run(1f);
         var last = Assert.Single(Enemies(group));
-        Box("Boom", last.transform.position, 1f, true).tag = P.ExplosionTag;
+        // The web, shot along the camera's ray, pulls the last one.
+        Hero.position = last.transform.position - new Vector3(0.8f, 0f, 10f);
+        Engine.Step();
+        UnityEngine.EventSystems.EventSystem.PointerDown(Find("WebButton"));
         Engine.Step(2);
         EventsManager.EventOccured -= events.Add;
         Assert.Equal(new[] { "EnemyDead", "EnemyDead" }, events);

@@ -270,20 +270,19 @@ public class MovementTests : GameTest
     }
 
     [Fact]
-    public void WebPullsACitizenOnThePullLayer()
+    public void WebPullsADistrictsCitizen()
     {
         Game(Vector3.zero);
-        var citizen = Box(new Vector3(0.8f, 1.7f, 10), new Vector3(1, 2, 1), 11);
-        citizen.AddComponent<Rigidbody>().isKinematic = true;
-        citizen.AddComponent<Animator>();
-        citizen.AddComponent<RagdollController>();
-        Set(citizen.AddComponent<NpcDamageController>(), "_isCitizen", true);
+        // The first citizen starts at (0.8, 0, 10), on the camera's ray.
+        Engine.Build(() => CityTests.District<DistrictController>(null, 4f, 2f).transform.position = new Vector3(4.8f, 0, 14));
+        Engine.Step();
+        var citizen = UnityEngine.Object.FindObjectOfType<CitizenEntity>().transform;
         PlayerData.Status = 50;
         Press("WebButton");
         Assert.True(PlayerData.Status == 45 && !citizen.GetComponent<Animator>().enabled);
-        Assert.True(Me.forward == new Vector3(0.8f, 0, 10).normalized);
+        Assert.True(Vector3.Angle(Me.forward, new Vector3(0.8f, 0, 10)) < 1f);
         Assert.True(Triggered("RopePull") && Playing("Rope") && Line.enabled);
-        Assert.Equal(new Vector3(0.8f, 1.7f, 9.5f), Line.GetPosition(1));
+        Assert.True(Vector3.Distance(new Vector3(0.8f, 1.7f, 9.5f), Line.GetPosition(1)) < 0.1f);
     }
 
     [Fact]
