@@ -142,21 +142,21 @@ public class MenuTests : GameTest
         var s = Find<SettingsPanel>("SettingsPanel");
         var music = Find<AudioSource>("Music");
         var click = Find<AudioSource>("Click");
-        Assert.Equal("Music1", s.MusicButton.image.sprite.name);
-        Assert.Equal("Sound0", s.SoundButton.image.sprite.name);
-        Assert.Equal(0f, s.MusicSlider.value);
-        Assert.Equal(0.5f, s.SoundSlider.value);
-        Assert.Equal(0f, music.volume);
-        Assert.Equal(0.5f, click.volume);
+        // The buttons' sprites, the sliders and the sources' volumes.
+        void Shows(string musicSprite, string soundSprite, float musicVolume, float soundVolume)
+        {
+            Assert.Equal(musicSprite, s.MusicButton.image.sprite.name);
+            Assert.Equal(soundSprite, s.SoundButton.image.sprite.name);
+            Assert.Equal(musicVolume, s.MusicSlider.value);
+            Assert.Equal(soundVolume, s.SoundSlider.value);
+            Assert.Equal(musicVolume, music.volume);
+            Assert.Equal(soundVolume, click.volume);
+        }
+        Shows("Music1", "Sound0", 0f, 0.5f);
 
         Click("MusicButton");
         Click("SoundButton");
-        Assert.Equal("Music0", s.MusicButton.image.sprite.name);
-        Assert.Equal("Sound1", s.SoundButton.image.sprite.name);
-        Assert.Equal(1f, s.MusicSlider.value);
-        Assert.Equal(0f, s.SoundSlider.value);
-        Assert.Equal(1f, music.volume);
-        Assert.Equal(0f, click.volume);
+        Shows("Music0", "Sound1", 1f, 0f);
         Assert.Equal(1f, PlayerPrefs.GetFloat("MusicVolume"));
         Assert.Equal(0f, PlayerPrefs.GetFloat("SoundVolume"));
 
