@@ -9,7 +9,9 @@ public class DisableTimer : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        // The string must match the method name exactly.
+        // The string must match the method name exactly. An invoke left from an earlier enable
+        // would still fire, so it is cancelled first.
+        CancelInvoke("Disable");
         Invoke("Disable", _timeToDisable);
     }
     void Disable()

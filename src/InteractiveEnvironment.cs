@@ -42,11 +42,12 @@ public class InteractiveEnvironment : MonoBehaviour {
         UiManager.Instance.EnableActionButton(false);
     }
     /// <summary>
-    /// Disabling the object must not leave the canvas or the action button on. This runs even if
-    /// the player never entered.
+    /// Disabling the object must not leave the canvas or the action button on. An environment the
+    /// player is not in leaves the shared button alone.
     /// </summary>
     void OnDisable()
     {
-        Deactivate();
+        if (IsActive)
+            Deactivate();
     }
 }

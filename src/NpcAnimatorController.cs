@@ -76,15 +76,12 @@ public class NpcAnimatorController : MonoBehaviour
         Anim.SetBool(_groundedBool, grounded);
     }
 
-    /// <summary>
-    /// Shooting is not reset here, so a pending Shooting trigger stays set across a switch to
-    /// another state.
-    /// </summary>
     private void ResetTriggers()
     {
         Anim.ResetTrigger(_walkTrigger);
         Anim.ResetTrigger(_idleTrigger);
         Anim.ResetTrigger(_runTrigger);
+        Anim.ResetTrigger(_shootingTrigger);
         Anim.ResetTrigger(_shotTrigger);
     }
 

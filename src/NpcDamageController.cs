@@ -85,13 +85,14 @@ public class NpcDamageController : DamageController
     }
 
     /// <summary>
-    /// Unlike a hit, a pull has no dead check, so each pull on a citizen adds status again.
+    /// A dead body can still be pulled, but only the pull that kills a citizen adds status.
     /// </summary>
     public override void OnPulled(Vector3 pullForce)
     {
+        var wasDead = IsDead;
         base.OnPulled(pullForce);
         Ragdoll.AddForceToRagdoll(pullForce);
-        if (!_isCitizen)
+        if (!_isCitizen || wasDead)
         {
             return;
         }
