@@ -138,7 +138,7 @@ public class Enemy : LivingEntity
 
     /// <summary>
     /// Root motion drives the body during a fight; colliders and the health bar are hidden until it
-    /// ends.
+    /// ends, when the agent and colliders come back and the bar shows again on the next hit.
     /// </summary>
     public void OnFight(bool fight)
     {
@@ -157,7 +157,15 @@ public class Enemy : LivingEntity
         }
         else
         {
+            if (NavAgent.isActiveAndEnabled)
+            {
+                NavAgent.Resume();
+            }
             ResetDestination();
+            foreach (var coll in _colls)
+            {
+                coll.enabled = true;
+            }
         }
         _isFighting = fight;
         // A dead enemy still gets its flags set but never changes state.

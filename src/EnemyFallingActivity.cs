@@ -35,7 +35,7 @@ public class EnemyFallingActivity : EnemyActivityBase
         }
         else if (!_isWalking)
         {
-            transform.Translate(transform.forward * Linker.Params.DescentMoveSpeed * Time.deltaTime);
+            transform.Translate(Vector3.forward * Linker.Params.DescentMoveSpeed * Time.deltaTime);
         }
     }
 }

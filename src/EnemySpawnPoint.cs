@@ -52,7 +52,7 @@ public class EnemySpawnPoint : MonoBehaviour
     void OnPlayerTrigger(bool enter)
     {
         // Player movement is ignored while a quest runs.
-        if (QuestManager.Instance.IsQuestActive)
+        if (QuestManager.Instance && QuestManager.Instance.IsQuestActive)
             return;
         
         // Re-entering while the ship is down must not start a second descent.

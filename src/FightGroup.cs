@@ -60,7 +60,8 @@ public class FightGroup : MonoBehaviour
                 break;
             case GroupState.Chase:
                 _currentTransition = StartCoroutine(TransitToState<EnemyChasingActivity>());
-                if(SoundManager.Instance)
+                // An emptied group starts no fight music, as Idle turns none off.
+                if(SoundManager.Instance && _enemyList.Any())
                 {
                     SoundManager.Instance.PlayFightMusic(true);
                 }

@@ -63,6 +63,8 @@ public class EnemyTests : GameTest
         group.enabled = false;
         var ship = At("Ship", Z(40f, 0f, 50f)).AddComponent<DescentShip>();
         ship.gameObject.SetActive(false);
+        // Turned to the right, so the soldiers drift along +x as they fall.
+        ship.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         Set(ship, "_highPosition", ship.transform.position);
         Set(ship, "_lowPosition", Z(40f, 0f, 20f));
         Set(ship, "_spawnPoints", new[] { -2f, 2f }.Select(x => At("Drop", Z(40f, x, 49f), ship.transform).transform).ToArray());
@@ -77,6 +79,9 @@ public class EnemyTests : GameTest
         Assert.True(Enemies(group).Count == 4 && !ship.isActiveAndEnabled);
         Assert.All(Enemies(group), e => Assert.True(Is<EnemyIdleActivity>(e) && e.NavAgent.enabled && e.Ragdoll.MainRig.drag == 1000f
             && e.DescentPoint.y < 0.05f && Vector3.Distance(e.DescentPoint, Z(40f)) > 3f));
+        // Each wave drops one soldier at x -2 and one at x 2; each drifts the way it faces.
+        Assert.All(Enemies(group).Select((e, i) => (e, i)), p => Assert.True(
+            Vector3.Angle(Vector3.ProjectOnPlane(p.e.DescentPoint - Z(40f, p.i % 2 * 4f - 2f), Vector3.up), p.e.transform.forward) < 5f));
         Enter(false);
         Enter(true);
         Assert.False(ship.isActiveAndEnabled || AnyEnemy);
@@ -88,6 +93,12 @@ public class EnemyTests : GameTest
         QuestManager.Instance.OnQuestStart();
         Engine.Run(3f);
         Assert.False(ship.isActiveAndEnabled || group.enabled || AnyEnemy);
+        // Without a quest manager the point still answers the player.
+        Object.Destroy(QuestManager.Instance.gameObject);
+        Enter(false);
+        Enter(true);
+        Engine.Run(1.06f);
+        Assert.Equal(20f, ship.transform.position.y);
     }
 
     // Its group starts enabled, as a quest holds it.
@@ -169,6 +180,12 @@ public class EnemyTests : GameTest
         EventsManager.EventOccured -= events.Add;
         Assert.Equal(new[] { "EnemyDead", "EnemyDead" }, events);
         Assert.True(Enemies(group).Count == 0 && Playing("FightEnd") && !Playing("FightLoop"));
+        // The emptied group starts no music when the hero comes back.
+        Hero.position = Vector3.zero;
+        Engine.Step(2);
+        Hero.position = Z(25f);
+        Engine.Run(5f);
+        Assert.False(Playing("FightLoop"));
         Assert.All(enemies, e => Assert.True(!Is<EnemyActivityBase>(e) && e.GetComponent<AudioSource>().clip.name == "EnemyDead"));
         Assert.True(PlayerData.Status == 2 && Get<Text>(UiManager.Instance, "_levelTextField").text == "2");
     }
@@ -190,9 +207,11 @@ public class EnemyTests : GameTest
         var anim = enemy.GetComponent<Animator>();
         Engine.Step(1);
         Assert.False(bar.activeSelf);
+        enemy.OnFight(true);
         enemy.OnFight(false);
         Engine.Run(2f);
         Assert.Equal(1.5f, Vector3.Distance(enemy.transform.position, Hero.position), 2);
+        Assert.True(enemy.GetComponent<Collider>().enabled);
         enemy.TakeDamage(30f);
         Assert.True(bar.activeSelf && enemy.Healthbar.value == 0.7f);
         enemy.OnFight(true);
