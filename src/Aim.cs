@@ -230,6 +230,10 @@ public class Aim : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         
+        // A target destroyed during the countdown is never locked.
+        if (!target)
+            yield break;
+
         // Fires OnTargetLocked with the target currently being aimed at.
         IsTargetLocked = true;
         target.OnLocked();

@@ -15,6 +15,7 @@ public class Missile : MonoBehaviour
 
     private float _speed;
     private float _lifeTimer;
+    private bool _exploded;
 
     private Transform Trns
     {
@@ -113,6 +114,11 @@ public class Missile : MonoBehaviour
 
     private void Explode()
     {
+        // Destroy is deferred, so a second collider touched in the same step must not explode again.
+        if (_exploded)
+            return;
+        _exploded = true;
+
         // Create explosion
         GameObject exp = Instantiate(Linker.Params.ExplosionPrefab, Trns.position, Quaternion.identity);
         // Assumes the explosion prefab has a SphereCollider; without one this throws before the

@@ -292,8 +292,8 @@ public class MovementController : MonoBehaviour {
         RaycastHit hit;
         Physics.Raycast (transform.position + Vector3.up, -Vector3.up, out hit);
         Debug.DrawRay (transform.position + Vector3.up * 0.1f, -Vector3.up);
-        // When the ray hits nothing the distance stays zero, which reads as grounded distance.
-        return hit.distance;
+        // When the ray hits nothing there is no ground below at any distance.
+        return hit.collider ? hit.distance : Mathf.Infinity;
     }
 
     private void OnDrawGizmos () {

@@ -82,8 +82,8 @@ public class NormalActivity : ActivityBase {
 
         float timer = 0.25f;
         // The charge runs at least 0.25 seconds even when already in range, and otherwise until
-        // within PlayerMovingAccuracy of the end point.
-        while (remainDistance > Linker.Params.PlayerMovingAccuracy || timer > 0f) {
+        // within PlayerMovingAccuracy of the end point; a target destroyed meanwhile ends it.
+        while (target && (remainDistance > Linker.Params.PlayerMovingAccuracy || timer > 0f)) {
             // End point is recalculated every frame so a moving target is still reached,
             // PlayerHitDistance short of its centre.
             var endPos = CalculateHitEndPosition (target.transform);
@@ -95,9 +95,8 @@ public class NormalActivity : ActivityBase {
 
         _isHit = false;
         Manager.TrailRend.enabled = false;
-        // The target is hit only after arrival; if the target is destroyed during the charge this
-        // line throws.
-        target.GetComponent<DamageController> ().OnLethalHit (transform.position);
+        // The target is hit only after arrival, if it still exists.
+        if (target) target.GetComponent<DamageController> ().OnLethalHit (transform.position);
         Anim.SetHit (false);
         Manager.DamageCtr.SetVulnerability (true);
         if (SoundManager.Instance) {

@@ -27,8 +27,9 @@ public class CombatTests : GameTest
         Engine.Step(2);
         EventSystem.Click(Find("PlayButton"));
         EventSystem.Click(Find("CloseButton"));
-        Engine.Step(2);
+        Engine.Step();
         Box("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
+        Engine.Step();
         _hero = Find("Hero");
     }
 
@@ -86,6 +87,7 @@ public class CombatTests : GameTest
         var building = Box("Building", new Vector3(0f, 2f, 20f), new Vector3(20f, 6f, 1f)).AddComponent<BuildingDestroy>();
         building.normalBuilding = Make("Normal", building.transform);
         building.destroyedBuilding = Make("Ruins", building.transform, false);
+        Box("Facade", new Vector3(0f, 2f, 20f), new Vector3(20f, 6f, 1f));
         Press("RocketLauncherButton");
         var stick = Find<SimpleJoystick>("Joystick");
         stick.OnPointerDown(new PointerEventData(null));
@@ -112,6 +114,8 @@ public class CombatTests : GameTest
 
         Engine.Run(2.5f);
         Assert.True(building.destroyedBuilding.activeSelf && !building.normalBuilding.activeSelf);
+        // The missile touched the building and its facade in one step, and exploded once.
+        Assert.Equal(1, Count("Explosion(Clone)"));
         Press("ShotButton");
         Assert.Equal(3635, PlayerData.AmmoCount);
         Engine.Run(0.5f);
@@ -148,7 +152,11 @@ public class CombatTests : GameTest
         Press("RocketLauncherButton");
         Engine.Step(30);
         var cam = Camera.main.transform;
-        var target = Target(cam.position + Quaternion.AngleAxis(3f, Vector3.up) * cam.forward * 20f);
+        var at = cam.position + Quaternion.AngleAxis(3f, Vector3.up) * cam.forward * 20f;
+        // A target destroyed while it is being locked is never locked, nor does its countdown lock the next.
+        Object.Destroy(Target(at).gameObject, 1f);
+        Engine.Run(1f);
+        var target = Target(at);
         var launcher = Find<RocketLauncher>("Flaregun");
         Engine.Run(2.9f);
         Assert.True(Get<GameObject>(target, "_canvas").activeSelf);
@@ -231,6 +239,13 @@ public class CombatTests : GameTest
         Assert.False(Dead(near));
         Engine.Run(0.1f);
         Assert.True(Dead(near) && !Dead(far));
+
+        // A target destroyed during the charge ends it.
+        var gone = Enemy(new Vector3(0f, 0f, 6f));
+        Press("HitButton");
+        Object.Destroy(gone.gameObject);
+        Engine.Run(0.5f);
+        Assert.False(Anim.GetBool("Hit") || _hero.GetComponent<ActivityManager>().TrailRend.enabled);
     }
 
     [Fact]

@@ -21,10 +21,11 @@ public class CutsceneTests : GameTest
         Engine.LoadScene("Menu");
         Engine.Step(2);
         Engine.LoadScene("Game");
-        Engine.Step(2);
+        Engine.Step();
         var ground = Make("Ground").AddComponent<BoxCollider>();
         ground.center = V(0, -.5, 0);
         ground.size = V(200, 1, 200);
+        Engine.Step();
     }
 
     private static Vector3 V(double x, double y, double z) { return new Vector3((float)x, (float)y, (float)z); }
