@@ -97,8 +97,9 @@ public class QuestCompletePanel : PopupPanel, IShowVideo
 		                        + (PlayerData.Exp / (PlayerData.Exp + PlayerData.ExpToNextLevel) - _startValue);
 
 		float deltaValue = additionalValue / _animTime;
+		float animTime = _animTime;
 
-		while (_animTime > 0f)
+		while (animTime > 0f)
 		{
 			_resultExpTextField.text = "EXP: " + Random.Range(100, 999);
 			_resultMoneyTextField.text = "$" + Random.Range(100, 999);
@@ -115,9 +116,8 @@ public class QuestCompletePanel : PopupPanel, IShowVideo
 
 			_expSlider.SetValue(_startValue);
 
-			// Counts down the serialized _animTime itself, so it ends at 0 or below after the
-			// first run.
-			_animTime -= Time.deltaTime;
+			// Counts down a copy, so the serialized _animTime lasts for every reward.
+			animTime -= Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
 

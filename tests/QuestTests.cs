@@ -112,6 +112,18 @@ public class QuestTests : GameTest
         Find<RatePanel>("RatePanel").Later();
         Engine.Run(10f);
         Assert.True(Shown("_textWindow") && Find("QuestMarker(Clone)"));
+
+        // The second reward animates too: a close during it only skips to the final values.
+        Hero.position = Vector3.zero;
+        Engine.Step(1);
+        Walk();
+        Go(0, 1, 2, 3);
+        Engine.Run(2f);
+        EventSystem.Click(Find("IncreaseRewardPanel").transform.Find("CloseButton").gameObject);
+        Engine.Run(1f);
+        EventSystem.Click(Find("resultPanel").transform.Find("CloseButton").gameObject);
+        Assert.True(complete.gameObject.activeSelf);
+        Assert.Equal(2, QuestManager.QuestNumber);
     }
 
     [Theory]
