@@ -98,4 +98,9 @@ public class QuestTimer : MonoBehaviour
         }
     }
 
+    // The event is static, so a destroyed timer, e.g. on a scene change, must leave it.
+    void OnDestroy()
+    {
+        EventsManager.EventOccured -= OnEventOccured;
+    }
 }

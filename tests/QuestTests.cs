@@ -154,7 +154,7 @@ public class QuestTests : GameTest
     [Fact]
     public void RestartMissionReloadsAndBeginsTheQuestAtItsMarker()
     {
-        Play(1);
+        Play(1, Timed);
         Enter();
         Go(0, 1);
         Hero.position = new Vector3(5f, 0f, 5f);
@@ -167,16 +167,20 @@ public class QuestTests : GameTest
         Assert.Equal(4, Stages());
         Assert.True(Find("Stage0").activeSelf && Find("Border").activeSelf);
         Assert.False(PlayerData.RestartQuest);
+        EventsManager.LogEvent("Exploded");
+        Assert.False(Shown("_endPanel"));
+    }
+
+    static void Timed(QuestBase q)
+    {
+        Set(q, "_isTimer", true);
+        Sets(q.gameObject.AddComponent<QuestTimer>(), "_endTime", 75f, "_startActionIndex", 1, "_endActionIndex", 3, "_endAction", Stage(q, 9, "Never"), "_endEventName", "Exploded");
     }
 
     [Fact]
     public void TimerAndZoneBorderFailTheQuestWithoutAdvancingIt()
     {
-        Play(1, q =>
-        {
-            Set(q, "_isTimer", true);
-            Sets(q.gameObject.AddComponent<QuestTimer>(), "_endTime", 75f, "_startActionIndex", 1, "_endActionIndex", 3, "_endAction", Stage(q, 9, "Never"), "_endEventName", "Exploded");
-        });
+        Play(1, Timed);
         Enter();
         Assert.False(Shown("_timerPanel"));
         Go(0);
