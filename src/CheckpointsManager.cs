@@ -38,7 +38,8 @@ public class CheckpointsManager : MonoBehaviour
     void OnEnable()
     {
         // Index order follows hierarchy order under _holder, so sibling order defines the route.
-        _checkpointsArray = _holder.GetComponentsInChildren<Checkpoint>();
+        // Inactive ones count too, as a finished or stopped run leaves every checkpoint inactive.
+        _checkpointsArray = _holder.GetComponentsInChildren<Checkpoint>(true);
         _currentIndex = 0;
 
         for (int i = 0; i < _checkpointsArray.Length; i++)

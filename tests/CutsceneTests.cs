@@ -240,6 +240,8 @@ public class CutsceneTests : GameTest
         Assert.Equal("- - -", state());
         Shows("-", "Run");
         Assert.Equal(new[] { "Ran" }, _logged);
+        Find("Run").SetActive(true);
+        Assert.Equal("+40@10 -28@7 -", state());
     }
 
     [Fact]
