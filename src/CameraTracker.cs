@@ -60,6 +60,8 @@ public class CameraTracker : MonoBehaviour
 
     Coroutine _currentMove;
 
+    GameObject _endPoint;
+
     // GLOBAL
 
     #region public
@@ -79,10 +81,12 @@ public class CameraTracker : MonoBehaviour
         Linker.CameraTransform.gameObject.SetActive(!enable);
 
         // An extra point at the main camera pose is added so the cutscene ends where gameplay
-        // resumes. It is never removed, so each enable appends another one.
+        // resumes. It is made once; each later enable moves it to the current pose.
         if (enable && _endOnMainCamPosition)
         {
-            var endPoint = new GameObject("Last path point");
+            if (!_endPoint)
+                _endPoint = new GameObject("Last path point");
+            var endPoint = _endPoint;
             endPoint.transform.SetParent(_pathHolder);
             endPoint.transform.SetAsLastSibling();
 

@@ -122,6 +122,8 @@ public class CutsceneTests : GameTest
         Assert.True(music.isPlaying);
         Engine.Run(2f);
         Shows("+", "QuestCompletePanel");
+        Find<CameraTracker>("CameraTracker").Enable(true);
+        Assert.Equal(3, Find("Path").transform.childCount);
     }
 
     [Fact]
