@@ -34,14 +34,15 @@ public class QuestTextWindow : MonoBehaviour
             {
                 // Each page is cut at the last space before the limit and gets "..." appended, so
                 // a shown page can run three characters past the limit. The rest resumes after
-                // that space.
+                // that space. With no space there, as in languages written without spaces, the page
+                // is cut at the limit itself.
                 if (restString.Length > MaxTextLength)
                 {
                     string txtPart = restString.Remove(MaxTextLength);
                     int c = txtPart.LastIndexOf(" ");
-                    string txtPart2 = txtPart.Remove(c) + "...";
+                    string txtPart2 = (c < 0 ? txtPart : txtPart.Remove(c)) + "...";
                     DialogParts.Add(txtPart2);
-                    restString = restString.Substring(c + 1);
+                    restString = restString.Substring(c < 0 ? MaxTextLength : c + 1);
                 }
                 else
                 {

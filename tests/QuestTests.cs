@@ -317,6 +317,11 @@ public class QuestTests : GameTest
         Assert.Equal("A new mission is waiting....", Label(dialog, "TextField"));
         dialog.NextClick(); dialog.NextClick();
         Assert.False(dialog.gameObject.activeSelf || Find("Stage5").activeSelf);
+        // Text with no spaces, as some languages are written, is cut at the limit.
+        dialog.InitiateDialog(new string('a', 40));
+        Assert.Equal(new string('a', 30) + "...", Label(dialog, "TextField"));
+        dialog.NextClick();
+        Assert.Equal(new string('a', 10), Label(dialog, "TextField"));
     }
 
     static BoxCollider Box(string tag, int layer, Vector3 at, Vector3 size)
