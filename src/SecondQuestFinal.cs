@@ -19,9 +19,8 @@ public class SecondQuestFinal : CutsceneAction
         while (timer > 0)
         {
             timer -= Time.deltaTime;
-            // This waits about one frame per step while subtracting the previous frame's time, so
-            // the action lasts roughly _actionTime.
-            yield return new WaitForSeconds(Time.deltaTime);
+            // One frame per step, each subtracting its own time, so the action lasts _actionTime.
+            yield return null;
         }
 
         EventsManager.LogEvent(EndEventName);
