@@ -123,6 +123,8 @@ public class CutsceneTests : GameTest
         Assert.True(music.isPlaying);
         Engine.Run(2f);
         Shows("+", "QuestCompletePanel");
+        Find<CameraTracker>("CameraTracker").Enable(true);
+        Assert.Equal(3, Find("Path").transform.childCount);
     }
 
     [Fact]
@@ -241,6 +243,8 @@ public class CutsceneTests : GameTest
         Assert.Equal("- - -", state());
         Shows("-", "Run");
         Assert.Equal(new[] { "Ran" }, _logged);
+        Find("Run").SetActive(true);
+        Assert.Equal("+40@10 -28@7 -", state());
     }
 
     [Fact]

@@ -112,6 +112,18 @@ public class QuestTests : GameTest
         Find<RatePanel>("RatePanel").Later();
         Engine.Run(10f);
         Assert.True(Shown("_textWindow") && Find("QuestMarker(Clone)"));
+
+        // The second reward animates too: a close during it only skips to the final values.
+        Hero.position = Vector3.zero;
+        Engine.Step(1);
+        Walk();
+        Go(0, 1, 2, 3);
+        Engine.Run(2f);
+        EventSystem.Click(Find("IncreaseRewardPanel").transform.Find("CloseButton").gameObject);
+        Engine.Run(1f);
+        EventSystem.Click(Find("resultPanel").transform.Find("CloseButton").gameObject);
+        Assert.True(complete.gameObject.activeSelf);
+        Assert.Equal(2, QuestManager.QuestNumber);
     }
 
     [Theory]
@@ -142,7 +154,7 @@ public class QuestTests : GameTest
     [Fact]
     public void RestartMissionReloadsAndBeginsTheQuestAtItsMarker()
     {
-        Play(1);
+        Play(1, Timed);
         Enter();
         Go(0, 1);
         Hero.position = new Vector3(5f, 0f, 5f);
@@ -155,16 +167,20 @@ public class QuestTests : GameTest
         Assert.Equal(4, Stages());
         Assert.True(Find("Stage0").activeSelf && Find("Border").activeSelf);
         Assert.False(PlayerData.RestartQuest);
+        EventsManager.LogEvent("Exploded");
+        Assert.False(Shown("_endPanel"));
+    }
+
+    static void Timed(QuestBase q)
+    {
+        Set(q, "_isTimer", true);
+        Sets(q.gameObject.AddComponent<QuestTimer>(), "_endTime", 75f, "_startActionIndex", 1, "_endActionIndex", 3, "_endAction", Stage(q, 9, "Never"), "_endEventName", "Exploded");
     }
 
     [Fact]
     public void TimerAndZoneBorderFailTheQuestWithoutAdvancingIt()
     {
-        Play(1, q =>
-        {
-            Set(q, "_isTimer", true);
-            Sets(q.gameObject.AddComponent<QuestTimer>(), "_endTime", 75f, "_startActionIndex", 1, "_endActionIndex", 3, "_endAction", Stage(q, 9, "Never"), "_endEventName", "Exploded");
-        });
+        Play(1, Timed);
         Enter();
         Assert.False(Shown("_timerPanel"));
         Go(0);
@@ -301,6 +317,11 @@ public class QuestTests : GameTest
         Assert.Equal("A new mission is waiting....", Label(dialog, "TextField"));
         dialog.NextClick(); dialog.NextClick();
         Assert.False(dialog.gameObject.activeSelf || Find("Stage5").activeSelf);
+        // Text with no spaces, as some languages are written, is cut at the limit.
+        dialog.InitiateDialog(new string('a', 40));
+        Assert.Equal(new string('a', 30) + "...", Label(dialog, "TextField"));
+        dialog.NextClick();
+        Assert.Equal(new string('a', 10), Label(dialog, "TextField"));
     }
 
     static BoxCollider Box(string tag, int layer, Vector3 at, Vector3 size)
