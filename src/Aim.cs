@@ -75,9 +75,9 @@ public class Aim : MonoBehaviour
         List<Vector3> aimRaysList = new List<Vector3>();
 
         // Angular gap between rings; with defaults, 5 / 4 = 1.25 degrees per ring.
-        float maxAimDeviationDeg = _maxAimDeviationDeg / _aimRayDensity;
+        float ringStepDeg = _maxAimDeviationDeg / _aimRayDensity;
         // Spacing around each ring; 360 / 8 = 45 degrees.
-        float raysOnDeviationStep = 360f / _raysOnDeviationStep;
+        float spinStepDeg = 360f / _raysOnDeviationStep;
         Vector3 camForward = СamTrns.forward;
 
 
@@ -86,7 +86,7 @@ public class Aim : MonoBehaviour
         // Builds rings 1 to density at growing angles; defaults give 1 + 4 * 8 = 33 rays.
         for (int i = 1; i < _aimRayDensity + 1; i++)
         {
-            float angleDeg = i * maxAimDeviationDeg;
+            float angleDeg = i * ringStepDeg;
             float angleRad = angleDeg * Mathf.Deg2Rad;
 
             // Tilts toward the camera's right, then spins around forward to make a ring.
@@ -96,7 +96,7 @@ public class Aim : MonoBehaviour
             {
                 // Each ring is offset by a share of the step so rays of neighbouring rings do not
                 // line up; ring 2 at defaults starts at 22.5 degrees.
-                float spinAngle = raysOnDeviationStep / _aimRayDensity * i + raysOnDeviationStep * k;
+                float spinAngle = spinStepDeg / _aimRayDensity * i + spinStepDeg * k;
                 Vector3 ray = Quaternion.AngleAxis(spinAngle, camForward) * rayForward;
 
                 aimRaysList.Add(ray);
