@@ -99,9 +99,9 @@ public class AnalyticManager : MonoBehaviour
     public void UnityInitTime(float time)
     {
         // The cast truncates toward zero, so 2.9 seconds is reported as 2.
-        int interval = (int)time;
+        int seconds = (int)time;
         Hashtable eventParams = new Hashtable();
-        eventParams.Add("Time", interval);
+        eventParams.Add("Time", seconds);
         AppMetrica.Instance.ReportEvent("Unity init time", eventParams);
     }
 
