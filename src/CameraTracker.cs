@@ -86,12 +86,11 @@ public class CameraTracker : MonoBehaviour
         {
             if (!_endPoint)
                 _endPoint = new GameObject("Last path point");
-            var endPoint = _endPoint;
-            endPoint.transform.SetParent(_pathHolder);
-            endPoint.transform.SetAsLastSibling();
+            _endPoint.transform.SetParent(_pathHolder);
+            _endPoint.transform.SetAsLastSibling();
 
-            endPoint.transform.position = Linker.CameraTransform.position;
-            endPoint.transform.rotation = Linker.CameraTransform.rotation;
+            _endPoint.transform.position = Linker.CameraTransform.position;
+            _endPoint.transform.rotation = Linker.CameraTransform.rotation;
         }
 
         if (_pathHolder.childCount <= 0)
