@@ -17,10 +17,10 @@ public class CharDamageController : MonoBehaviour
     private void Start()
     {
         SetVulnerability(true);
-        _hp = 100f;
+        _hp = PlayerData.MaxHealth;
         // UI bars take a 0 to 1 fraction, so 100 hp shows as 1.
-        UiManager.Instance.SetHealth(_hp / 100f);
-        UiManager.Instance.SetArmor(PlayerData.CurrentArmor / 100f);
+        UiManager.Instance.SetHealth(_hp / PlayerData.MaxHealth);
+        UiManager.Instance.SetArmor(PlayerData.CurrentArmor / PlayerData.MaxArmor);
     }
 
     public void SetVulnerability(bool set)
@@ -30,7 +30,7 @@ public class CharDamageController : MonoBehaviour
 
     public void RestoreHealth()
     {
-        _hp = 100f;
+        _hp = PlayerData.MaxHealth;
         UiManager.Instance.SetHealth(1f);
     }
 
@@ -45,7 +45,7 @@ public class CharDamageController : MonoBehaviour
         if (PlayerData.CurrentArmor > 0f)
         {
             PlayerData.CurrentArmor -= damage;
-            UiManager.Instance.SetArmor(PlayerData.CurrentArmor / 100f);
+            UiManager.Instance.SetArmor(PlayerData.CurrentArmor / PlayerData.MaxArmor);
             if (PlayerData.CurrentArmor <= 0f)
             {
                 PlayerData.ShowArmorBonus = false;
@@ -54,7 +54,7 @@ public class CharDamageController : MonoBehaviour
         else
         {
             _hp -= damage;
-            UiManager.Instance.SetHealth(_hp / 100f);
+            UiManager.Instance.SetHealth(_hp / PlayerData.MaxHealth);
         }
 
         // Checked after either branch, but health only changes in the else branch.
