@@ -143,7 +143,7 @@ public class EnemyManager : MonoBehaviour
         // The old activity is destroyed before the new one is added; DestroyImmediate on a null
         // first activity does nothing.
         DestroyImmediate(_activity);
-        _activity = (EnemyActivityBase) gameObject.AddComponent<T>();
+        _activity = gameObject.AddComponent<T>();
     }
 
     private void OnDie()

@@ -47,7 +47,7 @@ public class FreeCamera : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            GameObject clone = (GameObject)Instantiate(sphere, transform.position, transform.rotation);
+            GameObject clone = Instantiate(sphere, transform.position, transform.rotation);
             // The sphere prefab must have a Rigidbody. The impulse of 100 follows the camera's
             // facing.
             clone.GetComponent<Rigidbody>().AddForce(transform.forward * 100, ForceMode.Impulse);

@@ -125,11 +125,11 @@ public class LivingEntity : DistrictEntity
         Destroy(gameObject, 5f);                           // Destroy out corpse after 5 seconds.
         SetStatusPoints();
 
-        GameObject moneyDrop = Instantiate(Mayor.Instance.MoneyPrefab) as GameObject;
+        GameObject moneyDrop = Instantiate(Mayor.Instance.MoneyPrefab);
         var currentPos = Tform.position;
         currentPos.y += 0.05f;
         moneyDrop.transform.position = currentPos;
-        gameObject.layer = (int)UnityEngine.LayerMask.NameToLayer("Default");
+        gameObject.layer = UnityEngine.LayerMask.NameToLayer("Default");
     }
 
     protected virtual void SetStatusPoints()
