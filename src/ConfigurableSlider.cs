@@ -10,7 +10,6 @@ public class ConfigurableSlider : CustomSlider
     /// </summary>
     public override void SetValue(float amount)
     {
-        float setValue = _maxAmount * amount;
-        base.SetValue(setValue);
+        base.SetValue(_maxAmount * amount);
     }
 }

@@ -41,9 +41,7 @@ public class DistrictController : BaseDistrict
 
     protected override GameObject GetEntityToSpawn()
     {
-        var prefab = Mayor.Instance.CitizenPrefabs[Random.Range(0, Mayor.Instance.CitizenPrefabs.Length)];
-
-        return prefab;
+        return Mayor.Instance.CitizenPrefabs[Random.Range(0, Mayor.Instance.CitizenPrefabs.Length)];
     }
 
     public override void OnEntityDisapeared(DistrictEntity entity)

@@ -8,8 +8,7 @@ public class EnemyDescentController : MonoBehaviour {
         {
             // Casts from 0.1 above the pivot down 0.2, so it finds ground within about 0.1 below
             // the feet.
-            bool grounded = Physics.Raycast(transform.position + transform.up * 0.1f, -Vector3.up, 0.2f);
-            return grounded;
+            return Physics.Raycast(transform.position + transform.up * 0.1f, -Vector3.up, 0.2f);
         }
     }
 

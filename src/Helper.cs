@@ -50,16 +50,14 @@ public class Helper
 
     public static void StopSound(GameObject GO)
     {
-        AudioSource AS = GO.GetComponent<AudioSource>();
-        AS.Stop();
+        GO.GetComponent<AudioSource>().Stop();
     }
 
     public static Quaternion RotateTo(Vector2 v, float shift = 0f)
     {
         // Converts to degrees about Z, for 2D sprites; shift offsets art that does not face +X.
         float rot = Mathf.Atan2(v.y, v.x) * 180 / Mathf.PI;
-        Quaternion rt = Quaternion.Euler(new Vector3(0, 0, rot + shift));
-        return rt;
+        return Quaternion.Euler(new Vector3(0, 0, rot + shift));
     }
 
     public static float crnd()

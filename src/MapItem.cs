@@ -69,8 +69,7 @@ public class MapItem : MonoBehaviour
         // Register themselves later.
         Minimap.Instance.RegisterMapItem(this);
 
-        GameObject obj = Instantiate(_uiPrefab);
-        _uiTrns = obj.GetComponent<RectTransform>();
+        _uiTrns = Instantiate(_uiPrefab).GetComponent<RectTransform>();
         _uiTrns.SetParent(Minimap.Instance.MapImageRect);
     }
 
