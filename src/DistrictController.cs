@@ -12,7 +12,7 @@ public class DistrictController : BaseDistrict
     {
         // Capacity is five entities per unit of _relativeSize, e.g. size 3 allows 15; size 0
         // allows none.
-        MaxEntityCount = 5 * _relativeSize;
+        MaxEntityCount = Mayor.DistPopulationDensity * _relativeSize;
 
         _entitySpawnTimer = Mayor.EntitySpawnDelay;
         base.Start();
