@@ -13,10 +13,10 @@ public class LightQuad : MonoBehaviour
     {
         // LookAt overwrites the roll, so the previous z is saved and the spin is added back
         // afterwards.
-        var result = _trns.eulerAngles.z;
+        var previousRoll = _trns.eulerAngles.z;
         _trns.LookAt(Linker.CameraTransform);
         var angles = _trns.eulerAngles;
-        angles.z = result + _rotationSpeed * Time.deltaTime;
+        angles.z = previousRoll + _rotationSpeed * Time.deltaTime;
         // Turns the quad around so its front side faces the camera.
         angles.y += 180;
         _trns.eulerAngles = angles;
