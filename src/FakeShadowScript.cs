@@ -29,9 +29,9 @@ public class FakeShadowScript : MonoBehaviour
         {
             y = hit.distance;
         }
-        var a = _trns.eulerAngles;
+        var angles = _trns.eulerAngles;
         // Values exactly at the limits match neither branch and keep the current state.
-        if ((Mathf.Abs(a.z) > MaxRotationLow && Mathf.Abs(a.z) < MaxRotationHigh) || y > MaxY)
+        if ((Mathf.Abs(angles.z) > MaxRotationLow && Mathf.Abs(angles.z) < MaxRotationHigh) || y > MaxY)
         {
             // The flag avoids setting the renderer every frame.
             if (!_disabled)
@@ -40,7 +40,7 @@ public class FakeShadowScript : MonoBehaviour
                 _rend.enabled = false;
             }
         }
-        else if ((Mathf.Abs(a.z) < MaxRotationLow || Mathf.Abs(a.z) > MaxRotationHigh) && y < MaxY)
+        else if ((Mathf.Abs(angles.z) < MaxRotationLow || Mathf.Abs(angles.z) > MaxRotationHigh) && y < MaxY)
         {
             if (_disabled)
             {
