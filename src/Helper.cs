@@ -38,14 +38,14 @@ public class Helper
     /// </summary>
     public static GameObject PlaySound(AudioClip AC, float Volume)
     {
-        GameObject MC = GameObject.Find("MainCamera");
-        GameObject GO = new GameObject("snd");
-        Object.Destroy(GO, AC.length + 0.1f);
-        AudioSource AS = GO.AddComponent<AudioSource>();
-        AS.clip = AC; AS.Play(); AS.volume = Volume;
-        GO.transform.parent = MC.transform;
-        GO.transform.localPosition = Vector3.zero;
-        return GO;
+        GameObject mainCamera = GameObject.Find("MainCamera");
+        GameObject soundObject = new GameObject("snd");
+        Object.Destroy(soundObject, AC.length + 0.1f);
+        AudioSource source = soundObject.AddComponent<AudioSource>();
+        source.clip = AC; source.Play(); source.volume = Volume;
+        soundObject.transform.parent = mainCamera.transform;
+        soundObject.transform.localPosition = Vector3.zero;
+        return soundObject;
     }
 
     public static void StopSound(GameObject GO)
