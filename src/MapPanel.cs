@@ -22,12 +22,12 @@ public class MapPanel : PopupPanel
 		{
 			// Copies keep each marker's anchored position, so _mapRect should match the minimap
 			// image in size and anchors.
-			GameObject obj = Instantiate(mItem.UiTrns.gameObject);
-			RectTransform objTrns = obj.GetComponent<RectTransform>();
-			objTrns.SetParent(_mapRect);
-			objTrns.anchoredPosition = mItem.UiTrns.anchoredPosition;
+			GameObject marker = Instantiate(mItem.UiTrns.gameObject);
+			RectTransform markerTrns = marker.GetComponent<RectTransform>();
+			markerTrns.SetParent(_mapRect);
+			markerTrns.anchoredPosition = mItem.UiTrns.anchoredPosition;
 
-			_mapObjects.Add(obj);
+			_mapObjects.Add(marker);
 		}
 
 		base.Show();
