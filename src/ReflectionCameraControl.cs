@@ -9,8 +9,7 @@ public class ReflectionCameraControl : MonoBehaviour
 
     void OnPostRender()
     {
-        var camera = GetComponent<Camera>();
-        camera.targetTexture = MirrorReflection.m_ReflectionTexture;
+        GetComponent<Camera>().targetTexture = MirrorReflection.m_ReflectionTexture;
         GL.SetRevertBackfacing(false);
     }
 
