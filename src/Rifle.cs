@@ -40,9 +40,8 @@ public class Rifle : WeaponBase
             return;
         }
 
-        var shotScr = shot.GetComponent<ShotBase>();
         // Init enables the shot before placing it, so OnEnable resets speed and lifetime.
-        shotScr.Init(ShotOriginPoint.position, Quaternion.LookRotation(shotDirection));
+        shot.GetComponent<ShotBase>().Init(ShotOriginPoint.position, Quaternion.LookRotation(shotDirection));
         Sound.PlaySound(SoundManager.SoundName.LaserRifleShot);
     }
 }
