@@ -120,10 +120,10 @@ public class Missile : MonoBehaviour
         _exploded = true;
 
         // Create explosion
-        GameObject exp = Instantiate(Linker.Params.ExplosionPrefab, Trns.position, Quaternion.identity);
+        GameObject explosion = Instantiate(Linker.Params.ExplosionPrefab, Trns.position, Quaternion.identity);
         // Assumes the explosion prefab has a SphereCollider; without one this throws before the
         // missile is destroyed.
-        exp.GetComponent<SphereCollider>().radius = Linker.Params.ExplosionRadius;
+        explosion.GetComponent<SphereCollider>().radius = Linker.Params.ExplosionRadius;
 
         // Self-destruct
         Destroy(gameObject);

@@ -40,10 +40,10 @@ public class RocketLauncher : WeaponBase
 		StartCoroutine(DelayTimer());
 
 		Instantiate(Linker.Params.FlaregunMuzzleFlashPrefab, _muzzlePoint.position, _muzzlePoint.rotation);
-		var m = Instantiate(Linker.Params.FlaregunMissilePrefab, ShotOriginPoint.position, ShotOriginPoint.rotation);
+		var missile = Instantiate(Linker.Params.FlaregunMissilePrefab, ShotOriginPoint.position, ShotOriginPoint.rotation);
 		// With no lock yet, or a destroyed locked target, Unity's null check passes null and the
 		// missile gets no target transform.
-		m.GetComponent<Missile>().Init(_lockedTarget ? _lockedTarget.transform : null);
+		missile.GetComponent<Missile>().Init(_lockedTarget ? _lockedTarget.transform : null);
 	}
 
 	private void OnDisable()
