@@ -39,10 +39,10 @@ public class QuestTextWindow : MonoBehaviour
                 if (restString.Length > MaxTextLength)
                 {
                     string txtPart = restString.Remove(MaxTextLength);
-                    int c = txtPart.LastIndexOf(" ");
-                    string txtPart2 = (c < 0 ? txtPart : txtPart.Remove(c)) + "...";
+                    int lastSpace = txtPart.LastIndexOf(" ");
+                    string txtPart2 = (lastSpace < 0 ? txtPart : txtPart.Remove(lastSpace)) + "...";
                     DialogParts.Add(txtPart2);
-                    restString = restString.Substring(c < 0 ? MaxTextLength : c + 1);
+                    restString = restString.Substring(lastSpace < 0 ? MaxTextLength : lastSpace + 1);
                 }
                 else
                 {
