@@ -40,8 +40,7 @@ public class QuestTextWindow : MonoBehaviour
                 {
                     string txtPart = restString.Remove(MaxTextLength);
                     int lastSpace = txtPart.LastIndexOf(" ");
-                    string txtPart2 = (lastSpace < 0 ? txtPart : txtPart.Remove(lastSpace)) + "...";
-                    DialogParts.Add(txtPart2);
+                    DialogParts.Add((lastSpace < 0 ? txtPart : txtPart.Remove(lastSpace)) + "...");
                     restString = restString.Substring(lastSpace < 0 ? MaxTextLength : lastSpace + 1);
                 }
                 else
