@@ -132,8 +132,7 @@ public class Minimap : MonoBehaviour
 
         Vector2 position = GetPositionOnCircle(item.UiTrns);
         // The indicator is a copy of the marker, with the same sprite, rotation and size.
-        GameObject obj = Instantiate(item.UiTrns.gameObject);
-        item.UiIndicator = obj.GetComponent<RectTransform>();
+        item.UiIndicator = Instantiate(item.UiTrns.gameObject).GetComponent<RectTransform>();
         item.UiIndicator.SetParent(MapImageRect);
         item.UiIndicator.anchoredPosition = position;
     }
