@@ -164,24 +164,24 @@ public class Minimap : MonoBehaviour
         // The mask centre in map space is the negated map offset, since the map moves against the
         // player.
         Vector2 mapPosition = -MapImageRect.anchoredPosition;
-        float maskHeight = (_maskRect.rect.height / 2f);
+        float maskRadius = (_maskRect.rect.height / 2f);
 
-        float distance = Mathf.Pow(mapPosition.x - itemPosition.x, 2f) + Mathf.Pow(mapPosition.y - itemPosition.y, 2f);
+        float sqrDistance = Mathf.Pow(mapPosition.x - itemPosition.x, 2f) + Mathf.Pow(mapPosition.y - itemPosition.y, 2f);
 
         // Squared distances are compared, which avoids a square root.
-        return (distance < Mathf.Pow(maskHeight, 2f));
+        return (sqrDistance < Mathf.Pow(maskRadius, 2f));
     }
 
     private Vector2 GetPositionOnCircle(RectTransform item)
     {
         Vector2 itemPosition = item.anchoredPosition;
         Vector2 mapPosition = -MapImageRect.anchoredPosition;
-        float maskHeight = (_maskRect.rect.height / 2f);
+        float maskRadius = (_maskRect.rect.height / 2f);
 
         Vector2 finalVector = (itemPosition - mapPosition).normalized;
 
         // Placed at 90% of the mask radius so the indicator stays fully inside the circle.
-        return mapPosition + finalVector * maskHeight * 0.9f;
+        return mapPosition + finalVector * maskRadius * 0.9f;
     }
 
     public MapItem[] GetMapItems()
