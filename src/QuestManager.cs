@@ -56,10 +56,10 @@ public class QuestManager : MonoBehaviour
         {
             Transform child = transform.GetChild(i);
 
-            QuestBase q = child.GetComponent<QuestBase>();
+            QuestBase quest = child.GetComponent<QuestBase>();
 
-            if (q && !_questsList.Contains(q))
-                _questsList.Add(q);
+            if (quest && !_questsList.Contains(quest))
+                _questsList.Add(quest);
         }
 
 
