@@ -26,9 +26,9 @@ public class QuestZoneBorder : MonoBehaviour
         // the asset.
         _mat = new Material(_mesh.material);
 
-        Material[] mat = _mesh.materials;
-        mat[0] = _mat;
-        _mesh.materials = mat;
+        Material[] mats = _mesh.materials;
+        mats[0] = _mat;
+        _mesh.materials = mats;
 
         // Half the mesh's Z extent, so the mesh is assumed circular; a mesh 40 wide gives a radius
         // of 20.
