@@ -15,7 +15,7 @@ public class Spawner : MonoBehaviour
 
    void Spawn()
     {
-        GameObject spawned = Instantiate(_somethingToSpawn, transform.position, transform.rotation) as GameObject;
+        GameObject spawned = Instantiate(_somethingToSpawn, transform.position, transform.rotation);
         QuestManager.Instance.CurrentQuest.AddTempStuff(spawned);
     }
 }
