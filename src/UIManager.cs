@@ -256,7 +256,7 @@ public class UiManager : MonoBehaviour
 
     public void SetLevel()
     {
-        _levelTextField.text = (PlayerData.Level.ToString());
+        _levelTextField.text = PlayerData.Level.ToString();
     }
 
     public void SetStatus()
