@@ -13,7 +13,7 @@ public class StatusSlider : MonoBehaviour
 
     public void Set(float value)
     {
-        _evilSlider.SetValue(-value / 100);
-        _goodSlider.SetValue(value / 100);
+        _evilSlider.SetValue(-value / PlayerData.StatusPointsRange);
+        _goodSlider.SetValue(value / PlayerData.StatusPointsRange);
     }
 }

@@ -288,7 +288,7 @@ public class UiManager : MonoBehaviour
     {
 
         // Counts down from 20 hidden objects and stops at zero.
-        int cnt = 20 - PlayerData.HiddenObjectsCollected;
+        int cnt = PlayerData.HiddentObjectsTotal - PlayerData.HiddenObjectsCollected;
         if (cnt < 0)
             cnt = 0;
         _ingameTextPanel.Show(LocalizationManager.GetText("HiddentObjectNotice") + cnt);
