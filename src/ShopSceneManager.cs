@@ -107,8 +107,7 @@ public class ShopSceneManager : MonoBehaviour
 	{
 		_focusedItemIndex = itemIndex;
 		CaveMenu.Instance.ShowShopItemUI(_currentItemsSet[itemIndex]);
-		float x = _shopSceneObjects[itemIndex].transform.position.x;
-		_shopCam.SetPosition(x);
+		_shopCam.SetPosition(_shopSceneObjects[itemIndex].transform.position.x);
 		_shopSceneObjects[itemIndex].GetComponent<ShopSceneObject>().OnFocused(true);
 	}
 
