@@ -37,12 +37,12 @@ public class Test2FightController : MonoBehaviour
     {
         // The spawn point lies within _enemySpawnRadius of the world origin horizontally, at a
         // fixed height of 1.
-        var random = Random.insideUnitSphere * _enemySpawnRadius;
-        random.y = 1;
-        var instance = Instantiate(_testEnemyPref, random, Quaternion.identity);
-        var ai = instance.GetComponent<Test2Enemy>();
-        ai.Init(_player, _explosionForce, _explosionRadius, _destroyDelay, _deadMaterial);
-        _enemyList.Add(ai);
+        var spawnPosition = Random.insideUnitSphere * _enemySpawnRadius;
+        spawnPosition.y = 1;
+        var instance = Instantiate(_testEnemyPref, spawnPosition, Quaternion.identity);
+        var enemy = instance.GetComponent<Test2Enemy>();
+        enemy.Init(_player, _explosionForce, _explosionRadius, _destroyDelay, _deadMaterial);
+        _enemyList.Add(enemy);
     }
 
     public Test2Enemy GetTarget()

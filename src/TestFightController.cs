@@ -25,10 +25,10 @@ public class TestFightController : MonoBehaviour
     {
         // The spawn point is within _enemySpawnRadius of the world origin horizontally, at a fixed
         // height of 1.
-        var random = Random.insideUnitSphere * _enemySpawnRadius;
-        random.y = 1;
-        var instance = Instantiate(_testEnemyPref, random, Quaternion.identity);
-        var ai = instance.GetComponent<TestEnemy>();
-        ai.Init(_player, _explosionForce, _explosionRadius, _destroyDelay, _deadMaterial);
+        var spawnPosition = Random.insideUnitSphere * _enemySpawnRadius;
+        spawnPosition.y = 1;
+        var instance = Instantiate(_testEnemyPref, spawnPosition, Quaternion.identity);
+        var enemy = instance.GetComponent<TestEnemy>();
+        enemy.Init(_player, _explosionForce, _explosionRadius, _destroyDelay, _deadMaterial);
     }
 }
