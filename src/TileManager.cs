@@ -38,9 +38,9 @@ public class TileManager : MonoBehaviour
 	{
 		// Each tile is centered half a width past the previous edge. The first edge is one width
 		// left of the holder, so the first center sits half a width left of it.
-		GameObject obj = Instantiate(_tilePrefab, new Vector3(GetLastTileEdge() + (_tileWidth / 2), HolderPosition.y, HolderPosition.z), Quaternion.identity);
-		obj.transform.SetParent(_tileHolder, true);
-		_tiles.Add(obj.GetComponent<Tile>());
+		GameObject tileObject = Instantiate(_tilePrefab, new Vector3(GetLastTileEdge() + (_tileWidth / 2), HolderPosition.y, HolderPosition.z), Quaternion.identity);
+		tileObject.transform.SetParent(_tileHolder, true);
+		_tiles.Add(tileObject.GetComponent<Tile>());
 	}
 
 	public void Clear()
