@@ -55,7 +55,7 @@ public class Aim : MonoBehaviour
     }
 
 
-    Transform СamTrns
+    Transform CamTrns
     {
         get
         {
@@ -78,7 +78,7 @@ public class Aim : MonoBehaviour
         float ringStepDeg = _maxAimDeviationDeg / _aimRayDensity;
         // Spacing around each ring; 360 / 8 = 45 degrees.
         float spinStepDeg = 360f / _raysOnDeviationStep;
-        Vector3 camForward = СamTrns.forward;
+        Vector3 camForward = CamTrns.forward;
 
 
         aimRaysList.Add(camForward);
@@ -90,7 +90,7 @@ public class Aim : MonoBehaviour
             float angleRad = angleDeg * Mathf.Deg2Rad;
 
             // Tilts toward the camera's right, then spins around forward to make a ring.
-            Vector3 rayForward = Vector3.RotateTowards(СamTrns.forward, СamTrns.right, angleRad, 0);
+            Vector3 rayForward = Vector3.RotateTowards(CamTrns.forward, CamTrns.right, angleRad, 0);
 
             for (int k = 0; k < _raysOnDeviationStep; k++)
             {
@@ -113,7 +113,7 @@ public class Aim : MonoBehaviour
             RaycastHit hit = new RaycastHit();
             // The hit is also kept when the first object struck is an untagged blocker, so cover
             // hides targets.
-            Physics.Raycast(СamTrns.position, dir, out hit, _aimDistance);
+            Physics.Raycast(CamTrns.position, dir, out hit, _aimDistance);
 
             if (!hit.transform)
                 continue;
